@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Signals.Game
+{
+    public class GameOverSignal
+    { 
+    }
+}

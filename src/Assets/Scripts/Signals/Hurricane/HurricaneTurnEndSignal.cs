@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Signals.Hurricane
+{
+    public class HurricaneTurnEndSignal
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Assets.Scripts.Signals.Game{
+    public class MainMenuSignal
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Signals.Settings
+{
+    public class ToggleSettingsSignal
+    {
+
+    }
+}

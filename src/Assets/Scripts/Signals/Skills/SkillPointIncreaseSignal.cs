@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Signals.Skills
+{
+    public class SkillPointIncreaseSignal
+    {
+        public long Amount { get; }
+
+        public SkillPointIncreaseSignal(long amount)
+        {
+            this.Amount = amount;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Signals.Skills
+{
+    public class SkillTreeUIToggleSignal
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Social
+{
+    public class SocialShowAchievementsSignal
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Zenject;
+
+namespace Assets.Scripts.UI.SkillTree
+{
+    public class SelectedSkillIcon : MonoBehaviour
+    {
+        public class Factory : PlaceholderFactory<SelectedSkillIcon> { }
+    }
+}

@@ -1,0 +1,44 @@
+using Assets.Scripts.Managers;
+using Assets.Scripts.Signals.Skills;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+namespace Assets.Scripts.UI.SkillTree
+{
+    public class SkillTreeUI : BaseUI
+    {
+        public Text SkillPointText;
+        public Button CloseButton;
+
+        private PlayerDataManager _playerGameManager;
+        private SignalBus _signalBus;
+
+        [Inject]
+        private void Init(PlayerDataManager playerGameManager, SignalBus signalBus)
+        {
+            _playerGameManager = playerGameManager;
+            _signalBus = signalBus;
+
+            _signalBus.Subscribe<SkillTreeUIToggleSignal>(Toggle);
+            CloseButton.onClick.AddListener(Toggle);
+            
+            _signalBus.Subscribe<SkillPointChangeSignal>((signal =>
+            {
+                SkillPointText.text = $"{signal.Amount} Hurricane Points Available";
+            }));
+        }
+        
+        private void Start()
+        {
+           SkillPointText.text = $"{_playerGameManager.SkillPoints} Hurricane Points Available";
+        }
+
+        public override void Toggle()
+        {
+            gameObject.SetActive(!gameObject.activeSelf);
+        }
+
+        public class Factory : PlaceholderFactory<SkillTreeUI> { }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.MainMenu
+{
+	public class PageBackSignal
+	{
+	}
+}

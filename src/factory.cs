@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.MainMenu
+{
+	public class MenuPage
+	{
+		public RectTransform To;
+
+		public RectTransform From;
+	}
+}
