@@ -69,7 +69,7 @@ namespace Assets.Scripts.Managers
 
 		public bool CompletedAllQuests(GameScenario scenario)
 		{
-			return scenario == GameScenario.Freeplay || scenario == GameScenario.RealisticFreeplay || scenario == GameScenario.GlobalWarming || scenario == GameScenario.GlobalWarmingFreeplay || (scenario == GameScenario.Realistic && this._realisticQuests.All((Quest x) => this.QuestCompleted(x.id)));
+			return scenario == GameScenario.Freeplay || scenario == GameScenario.RealisticFreeplay || scenario == GameScenario.GlobalWarmingFreeplay || (scenario == GameScenario.Realistic && this._realisticQuests.All((Quest x) => this.QuestCompleted(x.id))) || (scenario == GameScenario.GlobalWarming && this._globalWarmingQuests.All((Quest x) => this.QuestCompleted(x.id)));
 		}
 
 		public void UpdateSoundSettings(float music, float sound)

@@ -1,5 +1,4 @@
 using Assets.Scripts.IAP;
-using Assets.Scripts.Interfaces;
 using Assets.Scripts.Managers;
 using Assets.Scripts.PlayerGame;
 using Assets.Scripts.Signals.Game;

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Hurricane
         {
             var speed = right ? -TurnSpeed : TurnSpeed;
 
-            if (left || (right && !_recovering))
+            if ((left || right) && !_recovering)
             {
                 TurnAmountRemaining -= TurnDepletionRate * HurricaneMover.FIXED_TIME;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Map;
+using Assets.Scripts.PlayerGame;
 using Assets.Scripts.UI.Map;
 using UnityEngine;
 using UnityEngine.Profiling;

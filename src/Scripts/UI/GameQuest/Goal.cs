@@ -181,7 +181,7 @@ namespace Assets.Scripts.UI.GameQuest
                     _text.text = $"{_gameStatManager.Prepared}/{QuestGoal.value} Total Prepared";
                     break;
                 case GoalType.DamageArea:
-                    _text.text = $"{QuestGoal.totalAreaDamage}/{QuestGoal.value} Structure Damage in {QuestGoal.textValue}";
+                    _text.text = $"{QuestGoal.totalStructureDamage}/{QuestGoal.value} Structure Damage in {QuestGoal.textValue}";
                     break;
                 case GoalType.DamageCountry:
                     _text.text = $"{_currentQuest.TotalCountryStructureDamage}/{QuestGoal.value} Structure Damage in {QuestGoal.textValue}";

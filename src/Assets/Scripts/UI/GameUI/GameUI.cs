@@ -1,7 +1,5 @@
 using Assets.Scripts.Managers;
 using Assets.Scripts.Signals.Game;
-using Assets.Scripts.Signals.Hud;
-using Assets.Scripts.Signals.Level;
 using Assets.Scripts.Signals.Settings;
 using Assets.Scripts.Signals.Skills;
 using UnityEngine;

@@ -1,0 +1,157 @@
+// The start: plays Unity's part. Registers the scene builders, loads the menu, runs frames of 1/30 s and reads the
+// player's commands from standard input (see README.md).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace HurricaneOutbreak.Host
+{
+    public static class Program
+    {
+        public const float FrameTime = 1f / 30f;
+
+        public static int Main()
+        {
+            Scenes.Register();
+            EngineLoop.LoadScene("menu");
+            Frames(2);
+            string line;
+            while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                var output = Run(line);
+                if (output.Length > 0) Console.Write(output);
+            }
+            Environment.Exit(0);
+            return 0;
+        }
+
+        public static void Frames(int count)
+        {
+            for (var i = 0; i < count && !EngineLoop.QuitRequested; i++) EngineLoop.Frame(FrameTime);
+        }
+
+        // Runs one command and returns what it prints.
+        public static string Run(string line)
+        {
+            var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "";
+            var arg = parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : null;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "click": return Click(arg);
+                    case "press": return Trigger(arg, EventTriggerType.PointerDown);
+                    case "release": return Trigger(arg, EventTriggerType.PointerUp);
+                    case "slide":
+                        var slider = Find(string.Join(" ", parts.Skip(1).SkipLast(1)))?.GetComponent<Slider>();
+                        if (slider == null) return "error: no slider " + arg + "\n";
+                        slider.value = float.Parse(parts[^1], CultureInfo.InvariantCulture);
+                        Frames(1);
+                        return "";
+                    case "key":
+                        Input.KeysDown.Add(Enum.Parse<KeyCode>(arg, true));
+                        Frames(1);
+                        return "";
+                    case "drag": return Drag(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
+                    case "scroll":
+                        Input.mouseScrollDelta = new Vector2(0, float.Parse(arg, CultureInfo.InvariantCulture));
+                        Frames(1);
+                        return "";
+                    case "wait":
+                        Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
+                        return "";
+                    case "show": return Show();
+                    case "quit":
+                        EngineLoop.QuitRequested = true;
+                        return "";
+                    default: return "error: unknown command " + parts[0] + "\n";
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                return "error: " + e.Message + "\n";
+            }
+        }
+
+        // A GameObject name, or a path A/B whose last parts match the object's parents; active objects first.
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            var path = name.Split('/').Reverse().ToArray();
+            return EngineLoop.AllObjects.Where(g => Matches(g.transform, path)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        }
+
+        private static bool Matches(Transform t, string[] path)
+        {
+            foreach (var part in path)
+            {
+                if (t == null || t.gameObject.name != part) return false;
+                t = t.parent;
+            }
+            return true;
+        }
+
+        private static string Click(string name)
+        {
+            var go = Find(name) ?? UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == name)?.gameObject;
+            var clicked = go?.GetComponent<Button>()?.Click() ?? go?.GetComponent<Toggle>()?.Click();
+            if (clicked == null) return $"error: no button or toggle {name}\n";
+            Frames(1);
+            return clicked.Value ? "" : $"{name} is not interactable\n";
+        }
+
+        private static string Trigger(string name, EventTriggerType type)
+        {
+            var trigger = Find(name)?.GetComponent<EventTrigger>();
+            if (trigger == null) return $"error: no event trigger {name}\n";
+            trigger.Fire(type);
+            Frames(1);
+            return "";
+        }
+
+        private static string Drag(float dx, float dy)
+        {
+            var start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.mousePosition = start;
+            Frames(1);
+            Input.MouseButtons.Add(0);
+            for (var i = 1; i <= 10; i++)
+            {
+                Input.mousePosition = start + new Vector3(dx * i / 10, dy * i / 10, 0);
+                Frames(1);
+            }
+            Input.MouseButtons.Remove(0);
+            return "";
+        }
+
+        // The screen: every active object with something to read, indented by depth.
+        public static string Show()
+        {
+            var text = new StringBuilder();
+            foreach (var root in EngineLoop.AllObjects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
+                Show(root.transform, 0, text);
+            return text.ToString();
+        }
+
+        // UI positions are screen pixels: a page slid off the screen (menu pages move by their width) is not shown.
+        private static void Show(Transform t, int depth, StringBuilder text)
+        {
+            var p = t.position;
+            if (!t.gameObject.activeInHierarchy || t.GetComponentInParent<Canvas>() != null && (p.x < 0 || p.x >= Screen.width || p.y < 0 || p.y >= Screen.height)) return;
+            var go = t.gameObject;
+            var parts = new StringBuilder();
+            if (go.GetComponent<Text>() is Text label && !string.IsNullOrEmpty(label.text) && t.parent?.GetComponent<Button>() == null && go.GetComponent<Button>() == null) parts.Append(" \"" + label.text + "\"");
+            if (go.GetComponent<Button>() is Button b) parts.Append($" [button \"{go.GetComponentInChildren<Text>()?.text ?? go.name}\"{(b.interactable ? "" : " disabled")}]");
+            if (go.GetComponent<Toggle>() is Toggle tg) parts.Append($" [toggle {(tg.isOn ? "on" : "off")}{(tg.interactable ? "" : " disabled")}]");
+            if (go.GetComponent<Slider>() is Slider s) parts.Append($" [slider {s.value:0.##}]");
+            if (go.GetComponent<Image>() is Image img && img.fillAmount < 1f) parts.Append($" [fill {img.fillAmount:0.##}]");
+            if (parts.Length > 0) text.Append(new string(' ', depth * 2)).Append(go.name).Append(parts).Append('\n');
+            foreach (Transform child in t) Show(child, parts.Length > 0 ? depth + 1 : depth, text);
+        }
+    }
+}

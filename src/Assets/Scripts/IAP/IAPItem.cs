@@ -1,0 +1,10 @@
+namespace Assets.Scripts.IAP
+{
+    public enum IAPItem
+    {
+        Premium,
+        GlobalWarming,
+        Booster1,
+        Booster2
+    }
+}

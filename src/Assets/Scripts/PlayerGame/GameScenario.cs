@@ -1,0 +1,11 @@
+namespace Assets.Scripts.PlayerGame
+{
+    public enum GameScenario
+    {
+        Freeplay,
+        Realistic,
+        RealisticFreeplay,
+        GlobalWarming,
+        GlobalWarmingFreeplay
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.PlayerGame
+{
+    public enum PlayerAreaType
+    {
+        Province,
+        Country
+    }
+}

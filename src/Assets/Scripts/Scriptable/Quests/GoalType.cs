@@ -1,0 +1,36 @@
+namespace Assets.Scripts.Scriptable.Quests
+{
+    public enum GoalType
+    {
+        HitCountry,
+        HitArea,
+        HitCountryWithCategory,
+        HitAreaWithCategory,
+        HitCountriesWithCategory,
+        HitProvincesWithCategory,
+        HitAreasWithCategory,
+        CountryLandfall,
+        ProvinceLandfall,
+        DamageCountry,
+        DamageArea,
+        FloodCountry,
+        FloodArea,
+        EvacuateCountry,
+        EvacuateArea,
+        PrepareCountry,
+        PrepareArea,
+        TotalDamageCountry,
+        TotalDamageArea,
+        TotalKillsCountry,
+        TotalKillsArea,
+        TotalDamage,
+        TotalStructure,
+        TotalFlood,
+        TotalDeaths,
+        TotalEvacuated,
+        TotalPrepared,
+        CollectWaterVapor,
+        HurricaneCategory,
+        TropicalCategory
+    }
+}

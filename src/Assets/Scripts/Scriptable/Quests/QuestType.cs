@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Scriptable.Quests
+{
+    public enum QuestType
+    {
+        Realistic,
+        GlobalWarming
+    }
+}

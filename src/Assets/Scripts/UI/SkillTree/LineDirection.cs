@@ -1,0 +1,10 @@
+namespace Assets.Scripts.UI.SkillTree
+{
+    public enum LineDirection
+    {
+        East,
+        West,
+        North,
+        South
+    }
+}

@@ -1,0 +1,48 @@
+// Replacement for Zenject's SignalBus: declared signals fired synchronously to their subscribers in subscription order.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Zenject
+{
+    public class SignalBus
+    {
+        private readonly HashSet<Type> _declared;
+        private readonly Dictionary<Type, List<Action<object>>> _subscribers = new Dictionary<Type, List<Action<object>>>();
+
+        public SignalBus(DiContainer container)
+        {
+            _declared = container.Signals;
+        }
+
+        public void Subscribe<TSignal>(Action callback) => Add(typeof(TSignal), _ => callback());
+
+        public void Subscribe<TSignal>(Action<TSignal> callback) => Add(typeof(TSignal), s => callback((TSignal)s));
+
+        public void Fire<TSignal>() => Fire(Activator.CreateInstance<TSignal>());
+
+        public void Fire<TSignal>(TSignal signal)
+        {
+            List<Action<object>> handlers;
+            lock (_subscribers) handlers = Handlers(typeof(TSignal)).ToList();
+            foreach (var handler in handlers) handler(signal);
+        }
+
+        private void Add(Type signal, Action<object> handler)
+        {
+            lock (_subscribers) Handlers(signal).Add(handler);
+        }
+
+        private List<Action<object>> Handlers(Type signal)
+        {
+            if (!_declared.Contains(signal)) throw new InvalidOperationException($"Zenject: signal {signal.FullName} was not declared in this container");
+            if (!_subscribers.TryGetValue(signal, out var list)) _subscribers[signal] = list = new List<Action<object>>();
+            return list;
+        }
+    }
+
+    public static class SignalBusInstaller
+    {
+        public static void Install(DiContainer container) => container.Bind<SignalBus>().AsSingle();
+    }
+}
