@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Assets.Scripts.PlayerGame;
+using Assets.Scripts.Social;
 using HurricaneOutbreak.Host;
 using UnityEngine;
 using Zenject;
@@ -17,6 +20,10 @@ namespace HurricaneOutbreak.Tests
             EngineLoop.Reset();
             Application.persistentDataPath = DataPath;
             UnityEngine.Random.InitState(7);
+            PlayerGameData.GameScenario = GameScenario.Freeplay;
+            PlayerGameData.CurrentQuest = null;
+            PlayerGameData.NumberOfGamesPlayed = 0;
+            typeof(SocialManager).GetField("_triedToLogin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Scenes.Register();
         }
 
