@@ -16,6 +16,7 @@ namespace HurricaneOutbreak.Host
 
         public static int Main()
         {
+            RealTime = true;
             Scenes.Register();
             EngineLoop.LoadScene("menu");
             Frames(2);
@@ -29,9 +30,18 @@ namespace HurricaneOutbreak.Host
             return 0;
         }
 
+        // The interactive start paces frames at 1/30 s of real time, as a device does; tests run them at once.
+        public static bool RealTime;
+
         public static void Frames(int count)
         {
-            for (var i = 0; i < count && !EngineLoop.QuitRequested; i++) EngineLoop.Frame(FrameTime);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (var i = 0; i < count && !EngineLoop.QuitRequested; i++)
+            {
+                EngineLoop.Frame(FrameTime);
+                var ahead = (i + 1) * FrameTime - (float)clock.Elapsed.TotalSeconds;
+                if (RealTime && ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
         }
 
         // Runs one command and returns what it prints.
@@ -145,7 +155,7 @@ namespace HurricaneOutbreak.Host
             if (!t.gameObject.activeInHierarchy || t.GetComponentInParent<Canvas>() != null && (p.x < 0 || p.x >= Screen.width || p.y < 0 || p.y >= Screen.height)) return;
             var go = t.gameObject;
             var parts = new StringBuilder();
-            if (go.GetComponent<Text>() is Text label && !string.IsNullOrEmpty(label.text) && t.parent?.GetComponent<Button>() == null && go.GetComponent<Button>() == null) parts.Append(" \"" + label.text + "\"");
+            if (go.GetComponent<Text>() is Text label && !string.IsNullOrEmpty(label.text) && t.parent?.GetComponent<Button>()?.GetComponentInChildren<Text>() != label && go.GetComponent<Button>() == null) parts.Append(" \"" + label.text + "\"");
             if (go.GetComponent<Button>() is Button b) parts.Append($" [button \"{go.GetComponentInChildren<Text>()?.text ?? go.name}\"{(b.interactable ? "" : " disabled")}]");
             if (go.GetComponent<Toggle>() is Toggle tg) parts.Append($" [toggle {(tg.isOn ? "on" : "off")}{(tg.interactable ? "" : " disabled")}]");
             if (go.GetComponent<Slider>() is Slider s) parts.Append($" [slider {s.value:0.##}]");

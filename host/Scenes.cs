@@ -173,7 +173,7 @@ namespace HurricaneOutbreak.Host
                 line.gameObject.AddComponent<FadingLog>().Order = i;
             }
 
-            foreach (var (x, y, angle) in new[] { (-34.4f, 8.3f, 180f), (-35.6f, 10f, 175f), (-36.7f, 11.7f, 170f) })
+            foreach (var (x, y, angle) in new[] { (-36.5f, 10.3f, 180f), (-36.8f, 10.6f, 178f), (-36.2f, 10.1f, 182f) })
                 Spawn<SpawnPoint>("SpawnPoint", root.transform, x, y, angle);
             foreach (var (name, x, y, angle) in Historical)
                 Spawn<SpawnPointHistorical>(name, root.transform, x, y, angle);
