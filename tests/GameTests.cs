@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using Assets.Scripts.Ads;
+using Assets.Scripts.Clouds;
 using Assets.Scripts.Hurricane;
 using Assets.Scripts.IAP;
 using Assets.Scripts.Managers;
@@ -7,11 +12,16 @@ using Assets.Scripts.Map;
 using Assets.Scripts.PlayerGame;
 using Assets.Scripts.Scriptable.Quests;
 using Assets.Scripts.Scriptable.Skills;
+using Assets.Scripts.Signals.Game;
 using Assets.Scripts.Signals.Skills;
+using Assets.Scripts.Social;
 using Assets.Scripts.Spawns;
+using Assets.Scripts.UI.GameQuest;
+using Assets.Scripts.Workers;
 using Assets.Scripts;
 using HurricaneOutbreak.Host;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -33,6 +43,27 @@ namespace HurricaneOutbreak.Tests
             PlayerGameData.CurrentQuest = quest == null ? null : Resources.Load<Quest>(quest);
             Open("main");
             Until(() => Resolve<MapManager>().Areas.Count > 0);
+        }
+
+        // Holds the storm's place and strength (the scripts move and weaken it each tick) while waiting.
+        private static void Hold(Vector3 at, float strength, System.Func<bool> condition, float seconds = 60f) =>
+            Until(() => { Storm.position = at; Storm.strength = strength; return condition(); }, seconds);
+
+        private static PlayerCity City(string name) => Resolve<MapManager>().Areas.Values.SelectMany(a => a.Cities.Values).First(c => c.Name == name);
+
+        // Skills bought as the player does: skill tree opened from the menu, points granted, each purchased.
+        private static void Buy(params string[] names)
+        {
+            PlayerGameData.CurrentQuest = null;
+            Open("menu");
+            foreach (var c in new[] { "click Play", "click Realistic", "click Upgrades", "click Capacity" }) Assert.Equal("", Run(c));
+            var bus = Resolve<SignalBus>();
+            foreach (var name in names)
+            {
+                var skill = Resources.Load<BaseSkill>("Skills/Capacity/" + name);
+                bus.Fire(new SkillPointIncreaseSignal(skill.cost));
+                bus.Fire(new PurchaseSkillSignal(skill));
+            }
         }
 
         private static float Moved(int frames)
@@ -187,16 +218,7 @@ namespace HurricaneOutbreak.Tests
             Play(GameScenario.Realistic, "Quests/Realistic/Cat1/TropicalStorm");
             Assert.False(Active("SpeedUI"));
 
-            PlayerGameData.CurrentQuest = null;
-            Open("menu");
-            foreach (var c in new[] { "click Play", "click Realistic", "click Upgrades", "click Capacity" }) Assert.Equal("", Run(c));
-            var bus = Resolve<SignalBus>();
-            foreach (var name in new[] { "Capacity1", "Capacity3" })
-            {
-                var skill = Resources.Load<BaseSkill>("Skills/Capacity/" + name);
-                bus.Fire(new SkillPointIncreaseSignal(skill.cost));
-                bus.Fire(new PurchaseSkillSignal(skill));
-            }
+            Buy("Capacity1", "Capacity3");
             Play(GameScenario.Realistic, "Quests/Realistic/Cat1/TropicalStorm");
             Assert.True(Active("SpeedUI"));
             var level = Resolve<SkillsManager>().SkillsAggregate.HurricaneVelocity;
@@ -233,6 +255,146 @@ namespace HurricaneOutbreak.Tests
             Assert.Equal(1, cam.orthographicSize);
             Run("scroll -100");
             Assert.Equal(15, cam.orthographicSize);
+        }
+
+        [Fact]
+        public void WarmWaterAndCloudsFeedAsSkillsAllowOpenSeaAndLandWeakenDrainedCloudCountsForGoal()
+        {
+            var sea = new Vector3(-28, 6); // eastern warm water zone, far from clouds and land
+            float Change(Vector3 at) { Storm.position = at; Storm.strength = 1; Frames(3); var s = Storm.strength; Frames(30); return Storm.strength - s; }
+            Cloud Near() => Object.FindObjectsOfType<Cloud>().OrderBy(c => Vector2.Distance(c.transform.position, sea)).First();
+            Play(GameScenario.GlobalWarming, "Quests/GlobalWarming/Page1/StormSurge");
+            Assert.Equal(0, Change(sea)); // without Warm Water / Water Vapor neither feeds
+            Assert.Equal(0, Change(Near().transform.position));
+            Assert.True(Change(new Vector3(-40, 25)) < 0);
+            Assert.True(Change(City("Havana").Position) < 0);
+
+            Buy("Capacity1", "Capacity2");
+            Play(GameScenario.GlobalWarming, "Quests/GlobalWarming/Page1/StormSurge");
+            var fed = Change(sea);
+            Assert.True(fed > 0);
+            var quest = Object.FindObjectOfType<CurrentQuest>();
+            var cloud = Near();
+            Hold(sea, 1, () => cloud.Temperature > 2);
+            Until(() => { Storm.position = cloud.transform.position; return quest.WaterVaporDrained > 0; });
+            Assert.True(Storm.strength - 1 > 2 * fed);
+            Until(() => PlayerGameData.CurrentQuest.goals.Single(g => g.type == GoalType.CollectWaterVapor).completed);
+        }
+
+        [Fact]
+        public void PathFollowsHeadingCitiesInItAreWarnedPrepareAndEvacuate()
+        {
+            Play(GameScenario.RealisticFreeplay, null);
+            var path = Resolve<HurricanePathWorker>();
+            Vector2 Ahead() => path.PathLine[14] - path.PathLine[0];
+            Until(() => path.PathLine.Count == 15);
+            Assert.True(Vector2.Dot(Ahead().normalized, Storm.velocity.normalized) > 0.99f);
+            Run("press TurnLeft");
+            Until(() => Vector3.Cross(Storm.velocity, Ahead()).z > 0.05f);
+            Run("release TurnLeft");
+
+            var city = City("Port-au-Prince");
+            var stats = Resolve<GameStatManager>();
+            var start = city.Position - (Vector3)(Storm.velocity.normalized * 3);
+            Hold(start, 3.5f, () => Active("CityIconUI/Port-au-Prince") && Active("AreaIconUI/Haiti"));
+            Assert.True(Utility.IsPointInPolygon(city.Position, path.PathVerticies));
+            Hold(start, 3.5f, () => stats.Prepared > 0 && stats.Evacuated > 0);
+            Until(() => Find("AreaIconUI/Haiti/Prepared").GetComponent<Image>().fillAmount > 0);
+        }
+
+        [Fact]
+        public void DamagedAreaBubblesAndLogsEvery3sHudTotalsGrow()
+        {
+            Play(GameScenario.RealisticFreeplay, null);
+            var city = City("Havana");
+            long[] Hud() => new[] { "Damage", "Flood", "Deaths" }.Select(n => long.Parse(Text(n).Split(' ')[1], NumberStyles.AllowThousands)).ToArray();
+            var times = new List<System.DateTime>(); // ThreadIntervalTimer uses wall-clock time
+            Resolve<SignalBus>().Subscribe<AreaDamageSignal>(s => { if (s.AreaDamage.Name == "La Habana") times.Add(System.DateTime.UtcNow); });
+            Hold(city.Position, 6, () => times.Count == 1, 3600);
+            Assert.StartsWith("<color=orange>+", Text("ScoreBubbles/ScoreBubble"));
+            Assert.Contains(Enumerable.Range(0, 7), i => Text("LogLine" + i).StartsWith("La Habana<color=orange>+"));
+            var hud = Hud();
+            Hold(city.Position, 6, () => times.Count == 2, 3600);
+            Assert.InRange((times[1] - times[0]).TotalSeconds, 2.9, 6);
+            Assert.All(Hud().Zip(hud), p => Assert.True(p.First > p.Second));
+        }
+
+        // A category 5 storm held over Havana until people die there.
+        private static PlayerCity Ravage() { var city = City("Havana"); Hold(city.Position, 6, () => city.PopulationKilled > 1); return city; }
+
+        [Fact]
+        public void FreeplayEndsAfterTenMinutesWithSummaryReportNeedsSignIn()
+        {
+            Play(GameScenario.RealisticFreeplay, null);
+            Ravage();
+            var quest = Object.FindObjectOfType<CurrentQuest>();
+            for (var i = 0; i < 18000 && !Active("SummaryUI"); i++) quest.Tick(); // as the game does, 30 a second
+            Assert.Equal("0:0.0", Text("QuestName"));
+            Assert.Equal(0, Moved(10));
+            Assert.Matches(@"^[1-9][\d,]*$", Text("Panel/Score"));
+            Assert.Equal("Not Signed In", Text("ReportScore/Text"));
+            Assert.Equal("ReportScore is not interactable\n", Run("click ReportScore"));
+            Resolve<SignalBus>().Fire(new SocialNewScoreSignal(PlayerGameData.GameScenario, 1)); // as the button would
+            Assert.Contains("\"Not logged into social platform.  Unable to post score.\"", Program.Show());
+        }
+
+        [Fact]
+        public void SummaryTotalsTheAreasNamesWorstCitiesCloseHidesIt()
+        {
+            Play(GameScenario.GlobalWarming, "Quests/GlobalWarming/Page1/StormSurge");
+            var city = Ravage();
+            Starve();
+            Until(() => Active("FailedQuest"));
+            var idle = typeof(BaseWorker).GetField("ThreadTaskComplete", BindingFlags.NonPublic | BindingFlags.Instance);
+            Until(() => (bool)idle.GetValue(Resolve<AreaWorker>()), 600); // paused; the last worker pass ends
+            Run("click Summary");
+            Assert.True(Active("SummaryUI"));
+            var map = Resolve<MapManager>().Areas.Values;
+            var d = map.Select(a => a.AreaDamageTotal).ToList();
+            var total = d.Sum(a => a.FloodDamage + a.StructureDamage);
+            var exposed = map.SelectMany(a => a.Cities.Values).Where(c => c.StructuralDamage > 0 || c.TotalFloodDamage > 0).Sum(c => c.Population);
+            var expected = new[] { total, d.Sum(a => a.StructureDamage), d.Sum(a => a.FloodDamage), d.Sum(a => a.StructureKilled), d.Sum(a => a.FloodKilled), exposed };
+            Assert.Equal(expected.Select(v => $"{v:n0} "), Enumerable.Range(0, 6).Select(i => Text("Value" + i)));
+            Assert.Equal($"{total * 0.01f + expected[4] + expected[3]:n0}", Text("Panel/Score"));
+            Assert.Equal($"Most damaged city Havana, Cuba with {(long)(city.TotalFloodDamage + city.StructuralDamage):n0} damage\n" +
+                $"Most deaths in city Havana, Cuba with {(long)city.PopulationKilled:n0} deaths", Text("SummaryText"));
+            Run("click Close");
+            Assert.False(Active("SummaryUI"));
+        }
+
+        [Fact]
+        public void WithoutPremiumBannerShowsEveryThirdGameOverPlaysSkippableVideo()
+        {
+            Advertisement.Banner.Hide(true);
+            Play(GameScenario.Realistic, "Quests/Realistic/Cat1/TropicalStorm");
+            Assert.True(Advertisement.Banner.isShowing && Advertisement.Banner.loadedPlacement == "bannerPlacement");
+            var video = Resolve<SkipableVideoManager>();
+            for (var game = 1; game <= 3; game++)
+            {
+                Assert.True(video.IsVideoReady);
+                Starve();
+                Until(() => Find("FailedQuest") != null);
+                if (game < 3) Run("click Retry");
+            }
+            Assert.Equal(3, PlayerGameData.NumberOfGamesPlayed);
+            Assert.False(video.IsVideoReady); // shown (the stand-in ends it Finished), not offered again
+        }
+
+        [Fact]
+        public void TurnSoundPlaysWhileTurnLeftIsHeldVolumesFollowSliders()
+        {
+            Play(GameScenario.Realistic, "Quests/Realistic/Cat1/TropicalStorm");
+            var sound = Find("SoundManager").GetComponent<SoundManager>();
+            var source = sound.GetComponent<AudioSource>();
+            Run("press TurnLeft");
+            Assert.True(source.isPlaying && source.clip == sound.TurnSound);
+            Run("release TurnLeft");
+            Assert.False(source.isPlaying);
+            Run("click Settings");
+            Run("slide MusicVolume 0.25");
+            Run("slide SoundVolume 0.5");
+            Assert.Equal(0.25f, sound.MainMusicTrack.volume);
+            Assert.Equal((1 - Camera.main.orthographicSize / 15) * 0.5f, sound.HurricaneWind.volume, 4);
         }
     }
 }
