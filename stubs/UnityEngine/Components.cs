@@ -15,12 +15,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((p.x - c.x) * UnitsToPixels + Screen.width / 2f, (p.y - c.y) * UnitsToPixels + Screen.height / 2f, p.z - c.z);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            var c = transform.position;
-            return new Vector3((p.x - Screen.width / 2f) / UnitsToPixels + c.x, (p.y - Screen.height / 2f) / UnitsToPixels + c.y, p.z + c.z);
-        }
     }
 
     public partial class Renderer : Component
@@ -45,7 +39,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
     }
 
     public partial class TrailRenderer : Renderer

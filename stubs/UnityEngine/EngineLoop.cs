@@ -72,7 +72,7 @@ namespace UnityEngine
         {
             var name = _pendingScene;
             _pendingScene = null;
-            foreach (var g in Objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) Object.Destroy(g);
+            foreach (var g in Objects.Where(g => g.transform.parent == null).ToList()) Object.Destroy(g);
             Contacts.Clear();
             ActiveScene = name;
             Scenes[name]();

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static Vector2 Perpendicular(Vector2 v) => new Vector2(-v.y, v.x);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {
             var d = target - current;
@@ -54,7 +53,6 @@ namespace UnityEngine
         public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
@@ -101,7 +99,6 @@ namespace UnityEngine
             var a = angle * Mathf.Deg2Rad / 2; var n = axis.normalized; var s = (float)Math.Sin(a);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(a));
         }
-        public Vector3 eulerAngles => new Vector3(0, 0, Mathf.Repeat(2 * (float)Math.Atan2(z, w) * Mathf.Rad2Deg, 360f));
         public void ToAngleAxis(out float angle, out Vector3 axis)
         {
             angle = 2 * (float)Math.Acos(Mathf.Clamp(w, -1, 1)) * Mathf.Rad2Deg;
@@ -132,15 +129,11 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
@@ -178,13 +171,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 

@@ -33,17 +33,6 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object o)
-        {
-            var go = o is Component c ? c.gameObject : o as GameObject;
-            if (go) go.transform.root.gameObject.keepOnLoad = true;
-        }
-
-        public static T Instantiate<T>(T original, Transform parent = null) where T : Object
-        {
-            throw new NotSupportedException("Instantiate: the stand-in builds objects from views (Resources.InstantiatePrefab)");
-        }
-
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -56,7 +45,6 @@ namespace UnityEngine
     public partial class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool keepOnLoad;
         private bool _active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -165,8 +153,6 @@ namespace UnityEngine
             return default;
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public static GameObject Find(string name)
         {
             var parts = name.Split('/', 2);
@@ -191,7 +177,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
 
         internal virtual void DestroyComponent()
         {
@@ -274,9 +259,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-
-        public void StopCoroutine(Coroutine c) => coroutines.Remove(c);
-        public void StopAllCoroutines() => coroutines.Clear();
 
         public void Invoke(string method, float time) => EngineLoop.Delay(time, () => { if (this) Call(method); });
 

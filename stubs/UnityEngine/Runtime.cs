@@ -21,7 +21,6 @@ namespace UnityEngine
         public static void InitState(int seed) => _random = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
-        public static float value => (float)_random.NextDouble();
     }
 
     public static class Debug
@@ -108,13 +107,9 @@ namespace UnityEngine
             ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, object>();
 
         internal static void Reload() => _values = null;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v.ToString() : defaultValue;
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static void Save() => System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(Values));
 
         private static void Set(string key, object value)
@@ -127,7 +122,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.All)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.All)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class CreateAssetMenuAttribute : Attribute

@@ -32,13 +32,6 @@ namespace UnityEngine
             if (worldPositionStays) { position = pos; rotation = rot; }
         }
 
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Add(this);
-        }
-
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
         public Vector3 position
@@ -53,7 +46,6 @@ namespace UnityEngine
             set => localRotation = _parent == null ? value : Inverse(_parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
         public Vector3 right => rotation * Vector3.right;
 
         public Vector3 up
