@@ -31,8 +31,6 @@ namespace HurricaneOutbreak.Host
             EngineLoop.RegisterScene("main", BuildGame);
         }
 
-        // SceneContext's object is created first and inactive; every scene object goes under it, so that the
-        // context installs and injects before any Awake (see stubs/Zenject/SceneContext.cs).
         private static GameObject Make(string name, Transform parent, bool active = true)
         {
             var go = new GameObject(name);
@@ -51,6 +49,8 @@ namespace HurricaneOutbreak.Host
             return button;
         }
 
+        // SceneContext's object is created first and inactive; every scene object goes under it, so that the
+        // context installs and injects before any Awake (see stubs/Zenject/SceneContext.cs).
         private static GameObject Common(out GameObject root)
         {
             root = new GameObject("SceneContext");
@@ -119,7 +119,7 @@ namespace HurricaneOutbreak.Host
             storm.AddComponent<LineRenderer>();
             storm.AddComponent<HurricaneController>();
 
-            var camera = GameObject.FindWithTag("MainCamera") ?? root.transform.Find("Main Camera").gameObject;
+            var camera = root.transform.Find("Main Camera").gameObject;
             camera.transform.position = new Vector3(-38, 11, -10);
             camera.AddComponent<CameraController>().target = storm.transform;
 
