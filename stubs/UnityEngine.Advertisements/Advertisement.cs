@@ -49,7 +49,6 @@ namespace UnityEngine.Advertisements
             private static BannerOptions _options;
 
             public static string loadedPlacement { get; private set; }
-            public static bool isLoaded => loadedPlacement != null;
             public static bool isShowing { get; private set; }
             public static BannerPosition position { get; private set; }
 
