@@ -3,9 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.PlayerGame;
+using Assets.Scripts.Scriptable.Skills;
+using Assets.Scripts.Signals.Skills;
 using Assets.Scripts.Social;
 using HurricaneOutbreak.Host;
 using UnityEngine;
+using Xunit;
 using Zenject;
 
 namespace HurricaneOutbreak.Tests
@@ -38,6 +41,21 @@ namespace HurricaneOutbreak.Tests
         {
             EngineLoop.LoadScene(scene);
             Frames(2);
+        }
+
+        // Skills bought as the player does: skill tree opened from the menu, points granted, each purchased.
+        protected static void Buy(params string[] names)
+        {
+            PlayerGameData.CurrentQuest = null;
+            Open("menu");
+            foreach (var c in new[] { "click Play", "click Realistic", "click Upgrades", "click Capacity" }) Assert.Equal("", Run(c));
+            var bus = Resolve<SignalBus>();
+            foreach (var name in names)
+            {
+                var skill = Resources.Load<BaseSkill>("Skills/Capacity/" + name);
+                bus.Fire(new SkillPointIncreaseSignal(skill.cost));
+                bus.Fire(new PurchaseSkillSignal(skill));
+            }
         }
 
         // Runs frames until the condition holds (worker threads run for real), failing after the given game seconds.

@@ -51,21 +51,6 @@ namespace HurricaneOutbreak.Tests
 
         private static PlayerCity City(string name) => Resolve<MapManager>().Areas.Values.SelectMany(a => a.Cities.Values).First(c => c.Name == name);
 
-        // Skills bought as the player does: skill tree opened from the menu, points granted, each purchased.
-        private static void Buy(params string[] names)
-        {
-            PlayerGameData.CurrentQuest = null;
-            Open("menu");
-            foreach (var c in new[] { "click Play", "click Realistic", "click Upgrades", "click Capacity" }) Assert.Equal("", Run(c));
-            var bus = Resolve<SignalBus>();
-            foreach (var name in names)
-            {
-                var skill = Resources.Load<BaseSkill>("Skills/Capacity/" + name);
-                bus.Fire(new SkillPointIncreaseSignal(skill.cost));
-                bus.Fire(new PurchaseSkillSignal(skill));
-            }
-        }
-
         private static float Moved(int frames)
         {
             var start = Storm.position;

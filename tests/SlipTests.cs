@@ -5,9 +5,11 @@ using Assets.Scripts.Managers;
 using Assets.Scripts.Map;
 using Assets.Scripts.PlayerGame;
 using Assets.Scripts.Scriptable.Quests;
+using Assets.Scripts.Signals.Game;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 using QuestGoal = Assets.Scripts.Scriptable.Quests.Goal;
 
 namespace HurricaneOutbreak.Tests
@@ -54,6 +56,19 @@ namespace HurricaneOutbreak.Tests
 
             Assert.True(Held(true) > 0);
             Assert.True(Held(false) > 0);
+        }
+
+        [Fact]
+        public void RetryKeepsTheTurningSkill()
+        {
+            Buy("Capacity1", "Capacity3", "Capacity4");
+            Play(Resources.Load<Quest>("Quests/Realistic/Cat1/FirstLandfall"));
+            var turning = Resolve<TurningManager>();
+            var (speed, recovery) = (turning.TurnSpeed, turning.TurnRecoveryRate);
+            Assert.True(speed > 15 && recovery > 2);
+
+            Resolve<SignalBus>().Fire<GameResetSignal>();
+            Assert.Equal((speed, recovery), (turning.TurnSpeed, turning.TurnRecoveryRate));
         }
 
         [Fact]

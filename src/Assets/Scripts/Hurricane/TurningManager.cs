@@ -47,8 +47,8 @@ namespace Assets.Scripts.Hurricane
             TurningDirection = 270;
             TurnAmountRemaining = 100;
             TurnDepletionRate = 12;
-            TurnSpeed = 15;
-            TurnRecoveryRate = 2;
+            TurnSpeed = 15f + _skillsManager.SkillsAggregate.TurnSpeed;
+            TurnRecoveryRate = 2f + _skillsManager.SkillsAggregate.TurnRecoveryRate;
 
             TurningDirection = PlayerGameData.CurrentQuest.historicalSpawn ? _spawnManager.HistorialSpawn.Angle : _spawnManager.RandomSpawn.Angle;
         }
