@@ -4,9 +4,12 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Assets.Scripts.Hurricane;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using WorldMapStrategyKit;
+using Zenject;
 
 namespace HurricaneOutbreak.Host
 {
@@ -58,7 +61,7 @@ namespace HurricaneOutbreak.Host
                     case "press": return Trigger(arg, EventTriggerType.PointerDown);
                     case "release": return Trigger(arg, EventTriggerType.PointerUp);
                     case "slide":
-                        var slider = Find(string.Join(" ", parts.Skip(1).SkipLast(1)))?.GetComponent<Slider>();
+                        var slider = FindOnScreen(string.Join(" ", parts.Skip(1).SkipLast(1)))?.GetComponent<Slider>();
                         if (slider == null) return "error: no slider " + arg + "\n";
                         slider.value = float.Parse(parts[^1], CultureInfo.InvariantCulture);
                         Frames(1);
@@ -96,6 +99,28 @@ namespace HurricaneOutbreak.Host
             return EngineLoop.AllObjects.Where(g => Matches(g.transform, path)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         }
 
+        // What a finger can touch: an object that show prints, i.e. active and, under a Canvas, with it and its parents on the screen.
+        private static GameObject FindOnScreen(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            var path = name.Split('/').Reverse().ToArray();
+            return EngineLoop.AllObjects.FirstOrDefault(g => Matches(g.transform, path) && OnScreen(g.transform));
+        }
+
+        private static bool OnScreen(Transform t)
+        {
+            for (var a = t; a != null; a = a.parent)
+                if (!Visible(a)) return false;
+            return true;
+        }
+
+        // UI positions are screen pixels: a page slid off the screen (menu pages move by their width) is not shown.
+        private static bool Visible(Transform t)
+        {
+            var p = t.position;
+            return t.gameObject.activeInHierarchy && (t.GetComponentInParent<Canvas>() == null || p.x >= 0 && p.x < Screen.width && p.y >= 0 && p.y < Screen.height);
+        }
+
         private static bool Matches(Transform t, string[] path)
         {
             foreach (var part in path)
@@ -108,7 +133,7 @@ namespace HurricaneOutbreak.Host
 
         private static string Click(string name)
         {
-            var go = Find(name) ?? UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == name)?.gameObject;
+            var go = FindOnScreen(name) ?? UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == name && OnScreen(b.transform))?.gameObject;
             var clicked = go?.GetComponent<Button>()?.Click() ?? go?.GetComponent<Toggle>()?.Click();
             if (clicked == null) return $"error: no button or toggle {name}\n";
             Frames(1);
@@ -117,7 +142,7 @@ namespace HurricaneOutbreak.Host
 
         private static string Trigger(string name, EventTriggerType type)
         {
-            var trigger = Find(name)?.GetComponent<EventTrigger>();
+            var trigger = FindOnScreen(name)?.GetComponent<EventTrigger>();
             if (trigger == null) return $"error: no event trigger {name}\n";
             trigger.Fire(type);
             Frames(1);
@@ -148,20 +173,31 @@ namespace HurricaneOutbreak.Host
             return text.ToString();
         }
 
-        // UI positions are screen pixels: a page slid off the screen (menu pages move by their width) is not shown.
         private static void Show(Transform t, int depth, StringBuilder text)
         {
-            var p = t.position;
-            if (!t.gameObject.activeInHierarchy || t.GetComponentInParent<Canvas>() != null && (p.x < 0 || p.x >= Screen.width || p.y < 0 || p.y >= Screen.height)) return;
+            if (!Visible(t)) return;
             var go = t.gameObject;
             var parts = new StringBuilder();
             if (go.GetComponent<Text>() is Text label && !string.IsNullOrEmpty(label.text) && t.parent?.GetComponent<Button>()?.GetComponentInChildren<Text>() != label && go.GetComponent<Button>() == null) parts.Append(" \"" + label.text + "\"");
             if (go.GetComponent<Button>() is Button b) parts.Append($" [button \"{go.GetComponentInChildren<Text>()?.text ?? go.name}\"{(b.interactable ? "" : " disabled")}]");
             if (go.GetComponent<Toggle>() is Toggle tg) parts.Append($" [toggle {(tg.isOn ? "on" : "off")}{(tg.interactable ? "" : " disabled")}]");
             if (go.GetComponent<Slider>() is Slider s) parts.Append($" [slider {s.value:0.##}]");
-            if (go.GetComponent<Image>() is Image img && img.fillAmount < 1f) parts.Append($" [fill {img.fillAmount:0.##}]");
+            if (go.GetComponent<Image>() is Image img && img.FillSet) parts.Append($" [fill {img.fillAmount:0.##}]");
+            if (go.GetComponent<HurricaneController>() != null) parts.Append(Storm(t));
             if (parts.Length > 0) text.Append(new string(' ', depth * 2)).Append(go.name).Append(parts).Append('\n');
             foreach (Transform child in t) Show(child, parts.Length > 0 ? depth + 1 : depth, text);
+        }
+
+        // The storm as the map sees it: map position, heading of its course, and the country and province under it.
+        private static string Storm(Transform t)
+        {
+            var map = WMSK.instance;
+            var at = map.WorldToMap2DPosition(t.position);
+            var course = UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<HurricaneManager>().velocity;
+            var heading = (Mathf.Atan2(course.y, course.x) * Mathf.Rad2Deg + 360) % 360;
+            var compass = new[] { "E", "NE", "N", "NW", "W", "SW", "S", "SE" }[(int)Math.Round(heading / 45) % 8];
+            var under = map.GetCountry(at) is Country country ? " over " + country.name + (map.GetProvince(at) is Province province ? " / " + province.name : "") : " over sea";
+            return string.Format(CultureInfo.InvariantCulture, " map ({0:0.0000}, {1:0.0000}) heading {2:0}° {3}{4}", at.x, at.y, heading, compass, under);
         }
     }
 }

@@ -26,7 +26,24 @@ namespace HurricaneOutbreak.Tests
             Frames(60);
             var storm = Resolve<HurricaneManager>();
             Assert.True(UnityEngine.Vector2.Distance(storm.position, spawn) > 0.1f);
-            Assert.Contains("Current Quest - First Landfall", Run("show"));
+            var screen = Run("show");
+            Assert.Contains("Current Quest - First Landfall", screen);
+            Assert.Matches(@"Hurricane map \(-?\d\.\d{4}, -?\d\.\d{4}\) heading \d+° [NESW]+ over ", screen);
+        }
+
+        [Fact]
+        public void ClickReachesOnlyWhatIsOnTheScreen()
+        {
+            Open("menu");
+            Run("click OK");
+            Assert.StartsWith("error", Run("click First Landfall"));
+            Assert.Equal("menu", UnityEngine.EngineLoop.ActiveScene);
+
+            Run("click Shop");
+            Assert.Contains("BuyPremium", Run("show"));
+            Assert.Equal("", Run("click Back"));
+            Assert.DoesNotContain("BuyPremium", Run("show"));
+            Assert.Contains("[button \"Play\"]", Run("show"));
         }
     }
 }

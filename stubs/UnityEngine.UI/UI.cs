@@ -29,7 +29,9 @@ namespace UnityEngine.UI
     {
         float _fillAmount = 1f;
         public Sprite sprite;
-        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+        public float fillAmount { get => _fillAmount; set { _fillAmount = Mathf.Clamp01(value); FillSet = true; } }
+        // Whether a script or the view set the fill (a fill meter): the host's show prints only those.
+        public bool FillSet { get; private set; }
     }
 
     public class Selectable : MonoBehaviour
