@@ -187,7 +187,11 @@ namespace HurricaneOutbreak.Host
                 zone.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
             }
 
+            // The skill tree that the Upgrades button toggles: enabled with the scene, so that its panel selects its first
+            // skill, then hidden, as the menu creates and hides its own.
+            var tree = Resources.InstantiatePrefab("Prefabs/UI/SkillTreeUI", root.transform, null);
             Start(root, installer);
+            tree.SetActive(false);
         }
 
         // One historical spawn point per quest that has one, named after the quest.

@@ -267,6 +267,26 @@ namespace HurricaneOutbreak.Tests
         }
 
         [Fact]
+        public void UpgradesInAGameOpensTheTreeWhereABoughtSkillTakesEffectAtOnce()
+        {
+            var sea = new Vector3(-28, 6);
+            Play(GameScenario.Realistic, "Quests/Realistic/Cat1/FirstLandfall");
+            Resolve<SignalBus>().Fire(new SkillPointIncreaseSignal(1));
+            Assert.Equal("", Run("click Upgrades"));
+            Assert.Equal("1 Hurricane Points Available", Text("SkillPoints"));
+            foreach (var c in new[] { "click Capacity", "click Warm Water", "click Buy" }) Assert.Equal("", Run(c));
+            Assert.Equal("0 Hurricane Points Available", Text("SkillPoints"));
+            Assert.True(Active("Purchased"));
+
+            Assert.Equal("", Run("click Close"));
+            Assert.False(Active("SkillTreeUI"));
+            var strength = Storm.strength;
+            Hold(sea, strength, () => true);
+            Frames(30);
+            Assert.True(Storm.strength > strength);
+        }
+
+        [Fact]
         public void PathFollowsHeadingCitiesInItAreWarnedPrepareAndEvacuate()
         {
             Play(GameScenario.RealisticFreeplay, null);

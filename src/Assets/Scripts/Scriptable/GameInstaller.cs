@@ -17,6 +17,7 @@ using Assets.Scripts.UI.FadingLog;
 using Assets.Scripts.UI.GameQuest;
 using Assets.Scripts.UI.Map;
 using Assets.Scripts.UI.Notification;
+using Assets.Scripts.UI.SkillTree;
 using Assets.Scripts.WaterZone;
 using Assets.Scripts.Workers;
 using UnityEngine;
@@ -70,6 +71,8 @@ namespace Assets.Scripts
             Container.BindExecutionOrder<AdManager>(-1);
 
             Container.Bind<UIPrefabFactory>().AsSingle();
+            Container.BindFactory<SkillLine, SkillLine.Factory>().FromComponentInNewPrefabResource("Prefabs/UI/SkillUI/SkillLine").WithGameObjectName("SkillLine");
+            Container.BindFactory<SelectedSkillIcon, SelectedSkillIcon.Factory>().FromComponentInNewPrefabResource("Prefabs/UI/SkillUI/SelectedSkillPrefab").WithGameObjectName("SelectedSkillIcon");
             Container.BindMemoryPool<Cloud, Cloud.Pool>().FromComponentInNewPrefabResource("Prefabs/Cloud").WithGameObjectName("Cloud").UnderTransform(WaterZoneContainer.transform);
             Container.BindMemoryPool<WarnedCityIcon, WarnedCityIcon.Pool>().FromComponentInNewPrefabResource("Prefabs/UI/CityInfo/WarnedCityIcon").WithGameObjectName("WarnedCityIcon").UnderTransform(CityIconContainer.transform);
             Container.BindMemoryPool<WarnedAreaIcon, WarnedAreaIcon.Pool>().FromComponentInNewPrefabResource("Prefabs/UI/CityInfo/WarnedAreaIcon").WithGameObjectName("WarnedAreaIcon").UnderTransform(AreaIconContainer.transform);
