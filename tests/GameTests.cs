@@ -261,8 +261,9 @@ namespace HurricaneOutbreak.Tests
             var quest = Object.FindObjectOfType<CurrentQuest>();
             var cloud = Near();
             Hold(sea, 1, () => cloud.Temperature > 2);
-            Until(() => { Storm.position = cloud.transform.position; return quest.WaterVaporDrained > 0; });
-            Assert.True(Storm.strength - 1 > 2 * fed);
+            var (before, frames) = (Storm.strength, 0);
+            Until(() => { frames++; Storm.position = cloud.transform.position; return quest.WaterVaporDrained > 0; });
+            Assert.True(Storm.strength - before > fed * frames / 30);
             Until(() => PlayerGameData.CurrentQuest.goals.Single(g => g.type == GoalType.CollectWaterVapor).completed);
         }
 
@@ -321,7 +322,8 @@ namespace HurricaneOutbreak.Tests
             var hud = Hud();
             Hold(city.Position, 6, () => times.Count == 2, 3600);
             Assert.InRange((times[1] - times[0]).TotalSeconds, 2.9, 6);
-            Assert.All(Hud().Zip(hud), p => Assert.True(p.First > p.Second));
+            var now = Hud(); // deaths stop growing once the city has evacuated
+            Assert.True(now[0] > hud[0] && now[1] > hud[1] && now[2] > 0);
         }
 
         // A category 5 storm held over Havana until people die there.
