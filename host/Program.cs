@@ -1,6 +1,7 @@
 // The start: plays Unity's part. Registers the scene builders, loads the menu, runs frames of 1/30 s and reads the
 // player's commands from standard input (see README.md).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -92,19 +93,16 @@ namespace HurricaneOutbreak.Host
         }
 
         // A GameObject name, or a path A/B whose last parts match the object's parents; active objects first.
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            var path = name.Split('/').Reverse().ToArray();
-            return EngineLoop.AllObjects.Where(g => Matches(g.transform, path)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
-        }
+        public static GameObject Find(string name) => Named(name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
 
         // What a finger can touch: an object that show prints, i.e. active and, under a Canvas, with it and its parents on the screen.
-        private static GameObject FindOnScreen(string name)
+        private static GameObject FindOnScreen(string name) => Named(name).FirstOrDefault(g => OnScreen(g.transform));
+
+        private static IEnumerable<GameObject> Named(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
+            if (string.IsNullOrEmpty(name)) return Enumerable.Empty<GameObject>();
             var path = name.Split('/').Reverse().ToArray();
-            return EngineLoop.AllObjects.FirstOrDefault(g => Matches(g.transform, path) && OnScreen(g.transform));
+            return EngineLoop.AllObjects.Where(g => Matches(g.transform, path));
         }
 
         private static bool OnScreen(Transform t)
