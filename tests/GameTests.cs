@@ -326,6 +326,16 @@ namespace HurricaneOutbreak.Tests
             Assert.True(now[0] > hud[0] && now[1] > hud[1] && now[2] > 0);
         }
 
+        [Fact]
+        public void ACategory3StormOverACityForFiveSecondsKills()
+        {
+            Play(GameScenario.RealisticFreeplay, null);
+            var city = City("Havana");
+            Hold(city.Position, 4.5f, () => Storm.category == 3);
+            for (var i = 0; i < 150; i++) city.Tick(); // the area worker's ticks, 30 a second
+            Assert.True(city.PopulationKilled >= 1);
+        }
+
         // A category 5 storm held over Havana until people die there.
         private static PlayerCity Ravage() { var city = City("Havana"); Hold(city.Position, 6, () => city.PopulationKilled > 1); return city; }
 
