@@ -104,7 +104,8 @@ namespace Assets.Scripts.Clouds
 
         public void Despawn()
         {
-            gameObject.SetActive(true);
+            _signalBus.TryUnsubscribe<GameResetSignal>(Despawn);
+            gameObject.SetActive(false);
         }
 
         public void Tick()

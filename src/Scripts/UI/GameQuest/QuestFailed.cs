@@ -18,6 +18,7 @@ namespace Assets.Scripts.UI.GameQuest
         public Button ResetButton;
         private RewardVideoManager _adManager;
         private bool _watchedVideo;
+        private System.Action _videoCompleted;
         
         [Inject]
         public void Init(SignalBus signalBus, GameManager gameManager, RewardVideoManager adManager, string reason)
@@ -31,7 +32,7 @@ namespace Assets.Scripts.UI.GameQuest
             //Ad video
             VideoAd.SetActive(false);
             VideoAd.GetComponentInChildren<Button>().onClick.AddListener(signalBus.Fire<WatchVideoSignal>);
-            signalBus.Subscribe<RewardVideoCompletedSignal>(() =>
+            signalBus.Subscribe<RewardVideoCompletedSignal>(_videoCompleted = () =>
             {
                 _watchedVideo = true;
                 VideoAd.SetActive(false);
@@ -41,6 +42,7 @@ namespace Assets.Scripts.UI.GameQuest
             {
                 ResetButton.interactable = false;
                 signalBus.Fire<GameResetSignal>();
+                signalBus.TryUnsubscribe<RewardVideoCompletedSignal>(_videoCompleted);
                 Destroy(gameObject);
             });
         }
