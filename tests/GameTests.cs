@@ -95,6 +95,11 @@ namespace HurricaneOutbreak.Tests
             Assert.Contains(Resolve<MapManager>().Areas.Values, a => a.Cities.Count > 0);
             Assert.Equal("Current Quest - " + PlayerGameData.CurrentQuest.questName, Text("QuestName"));
             Assert.Equal(12, Storm.maxStrength);
+
+            Play(GameScenario.GlobalWarmingFreeplay, null);
+            Storm.strength = 6;
+            Frames(1);
+            Assert.InRange(Storm.strengthScale, 0.45f, 0.55f); // against its max strength 12
         }
 
         [Fact]
@@ -149,8 +154,11 @@ namespace HurricaneOutbreak.Tests
             Starve();
             Until(() => Text("QuestText")?.Contains("Hurricane has died.") == true);
             Assert.Equal("Quest Tropical Storm Failed.  Hurricane has died.", Text("QuestText"));
+            var clouds = Object.FindObjectsOfType<Cloud>();
+            Assert.NotEmpty(clouds);
             Run("click Retry");
             Assert.Null(Find("FailedQuest"));
+            Assert.All(clouds, c => Assert.False(c.gameObject.activeSelf));
             Assert.True(Storm.strength > 0.2f);
             Assert.True(Moved(10) > 0);
             Starve();
@@ -224,6 +232,10 @@ namespace HurricaneOutbreak.Tests
             Storm.strength = 5;
             Until(() => Text("Category") != "Tropical Depression" && int.Parse(Text("Strength").Split(' ')[0]) > 74);
             Until(() => city.StructuralDamage > 0 || city.FloodDamage > 0);
+            Run("click PlayPauseButton");
+            Storm.gustSpeed = Storm.maxWindSpeed * Storm.gustStrength; // the strongest gust fills the gust share of the bar
+            Frames(1);
+            Assert.Equal(Find("HurricaneHUDUI").GetComponent<RectTransform>().rect.width * Storm.gustStrength, Find("GustSpeed").GetComponent<RectTransform>().sizeDelta.x, 3);
         }
 
         [Fact]
@@ -386,15 +398,15 @@ namespace HurricaneOutbreak.Tests
             Play(GameScenario.Realistic, "Quests/Realistic/Cat1/TropicalStorm");
             Assert.True(Advertisement.Banner.isShowing && Advertisement.Banner.loadedPlacement == "bannerPlacement");
             var video = Resolve<SkipableVideoManager>();
-            for (var game = 1; game <= 3; game++)
+            for (var game = 1; game <= 6; game++)
             {
                 Assert.True(video.IsVideoReady);
                 Starve();
                 Until(() => Find("FailedQuest") != null);
-                if (game < 3) Run("click Retry");
+                Assert.Equal(game % 3 != 0, video.IsVideoReady); // shown (the stand-in ends it Finished) every third game
+                if (game < 6) Run("click Retry");
             }
-            Assert.Equal(3, PlayerGameData.NumberOfGamesPlayed);
-            Assert.False(video.IsVideoReady); // shown (the stand-in ends it Finished), not offered again
+            Assert.Equal(6, PlayerGameData.NumberOfGamesPlayed);
         }
 
         [Fact]

@@ -80,6 +80,7 @@ namespace Assets.Scripts.Ads
             }
 
             IsVideoReady = false;
+            _watchedVideo = false;
         }
     }
 

@@ -294,7 +294,6 @@ namespace Assets.Scripts.PlayerGame
             if (_hurricaneManager.category >= 1 || 
                 _hurricaneManager.tropicalStormCategory >= 2)
             {
-                category = _hurricaneManager.category + _hurricaneManager.tropicalStormCategory;
                 var ratio = RemainingSupplies / Supplies;
 
                 // remaining supplies get used in damage here. 
@@ -410,8 +409,8 @@ namespace Assets.Scripts.PlayerGame
             this.FloodDamage -= rateDecreaseHeight * 0.032f;
             this.FloodDamage = Mathf.Clamp(this.FloodDamage, 0, float.MaxValue);
 
-            var percent = (damage - this.FloodDamage) / this.ExposedFloodPopulation;
-            this.ExposedFloodPopulation -= percent;
+            var percent = (damage - this.FloodDamage) / damage;
+            this.ExposedFloodPopulation -= this.ExposedFloodPopulation * percent;
             if (this.ExposedFloodPopulation <= 0)
                 this.ExposedFloodPopulation = 0;
         }

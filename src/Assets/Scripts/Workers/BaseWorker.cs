@@ -15,7 +15,7 @@ namespace Assets.Scripts.Workers
 
         protected Thread ThreadWorker;
         protected AutoResetEvent ThreadSyncEvent;
-        protected bool ThreadTaskComplete;
+        protected volatile bool ThreadTaskComplete;
 
         public void Tick()
         {

@@ -24,6 +24,8 @@ namespace Assets.Scripts.Extensions
                 yield return new WaitForEndOfFrame();
             }
 
+            canvasGroup.alpha = 1;
+
             var delayStart = Time.time;
 
             while (Time.time <= delayStart + delay)

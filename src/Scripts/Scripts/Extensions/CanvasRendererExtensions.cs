@@ -31,6 +31,8 @@ namespace Assets.Scripts.Extensions
                 yield return new WaitForEndOfFrame();
             }
 
+            canvasRenderer.SetAlpha(0);
+
             if (callback != null)
             {
                 callback.Invoke(canvasRenderer);

@@ -32,7 +32,7 @@ namespace Assets.Scripts.UI.CityInfo
                 }
             }
             _scrollbar = GetComponentInChildren<Scrollbar>();
-            _scrollbar.size = Random.Range(0f, 1f);
+            _scrollbar.size = 0;
         }
 
         private void Update()

@@ -119,8 +119,8 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
 
         public void ShowPage(int pageNumber)
         {
-            PageNumber = pageNumber;
-            var normalizedPageNumber = Mathf.Clamp(pageNumber, 0, _pages.Count - 1);
+            PageNumber = Mathf.Clamp(pageNumber, 0, _pages.Count - 1);
+            var normalizedPageNumber = PageNumber;
             _pages.ForEach(x => x.Hide());
             _pages[normalizedPageNumber].gameObject.SetActive(true);
             DoQuestPageButtons();

@@ -177,7 +177,7 @@ namespace Assets.Scripts.UI.GameQuest
             else
             {
                 /* Quest is not ready to be checked, so exit out of this tick. This can happen if this tick is called before InitGoals */
-                if (_questGoalToggles == null)
+                if (_questGoalToggles.Count < Current.goals.Count)
                 {
                     return;
                 }

@@ -35,14 +35,13 @@ namespace Assets.Scripts.UI.Hurricane
             _rectTrans.position = pos;
 
             var maxWidth = _rectTrans.rect.width;
-            var maxGust = maxWidth * _hurricaneManager.gustStrength;
             var windSpeed = _hurricaneManager.windSpeed / _hurricaneManager.maxWindSpeed;
             windSpeed *= 1 - _hurricaneManager.gustStrength;
 
-            var gustSpeed = _hurricaneManager.gustSpeed / maxGust;
+            var gustSpeed = _hurricaneManager.gustSpeed / _hurricaneManager.maxWindSpeed;
             
             WindSpeed.sizeDelta = new Vector2(windSpeed*maxWidth, 32);
-            GustSpeed.sizeDelta = new Vector2(gustSpeed*maxGust, 32);
+            GustSpeed.sizeDelta = new Vector2(gustSpeed*maxWidth, 32);
             HurricaneCategory.text = _hurricaneManager.stormStatus;
             HurricaneStrength.text = $"{_hurricaneManager.TotalWindSpeed:0} MPH";
         }

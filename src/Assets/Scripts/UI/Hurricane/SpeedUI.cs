@@ -56,6 +56,6 @@ namespace Assets.Scripts.UI.Hurricane
             gameObject.SetActive(!gameObject.activeSelf);
         }
         
-        public class Factory : PlaceholderFactory<SkillTreeUI> { }
+        public class Factory : PlaceholderFactory<SpeedUI> { }
     }
 }

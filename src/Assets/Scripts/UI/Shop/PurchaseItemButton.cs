@@ -24,7 +24,7 @@ namespace Assets.Scripts.UI.Shop
 
             signalBus.Subscribe<IAPProductLoadedSignal>((signal =>
             {
-                if (signal.Product.ItemType == ItemType)
+                if (signal.Product.ItemType == ItemType && !playerDataManager.HasNonConsumableItem(ItemType))
                 {
                     PriceText.text = signal.Product.LocalizedPrice;
                 }
@@ -41,7 +41,7 @@ namespace Assets.Scripts.UI.Shop
             }
             
             var product = iapManager.GetProduct(ItemType);
-            if (product != null && !product.Owned)
+            if (product != null && !product.Owned && !playerDataManager.HasNonConsumableItem(ItemType))
             {
                 PriceText.text = product.LocalizedPrice;
             }

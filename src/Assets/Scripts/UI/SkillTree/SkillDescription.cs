@@ -77,6 +77,11 @@ namespace Assets.Scripts.UI.SkillTree
 
         private void UpdatePurchaseIcon()
         {
+            if (!_selectedSkill)
+            {
+                return;
+            }
+
             var hasDependancyOne = _selectedSkill.dependsOn == null || _playerGameManager.HasSkill(_selectedSkill.dependsOn);
             var hasDependancyTwo = _selectedSkill.dependsOn2 != null && _playerGameManager.HasSkill(_selectedSkill.dependsOn2);
             var hasDependancy = hasDependancyOne || hasDependancyTwo;

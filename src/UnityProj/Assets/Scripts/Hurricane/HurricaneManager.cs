@@ -369,7 +369,7 @@ namespace Assets.Scripts.Hurricane
 			strength = Mathf.Clamp(strength, 0, maxStrength - 0.001f);
 
 			strengthScale = 1 - strength / 7;
-			if (PlayerGameData.GameScenario == GameScenario.GlobalWarming)
+			if (PlayerGameData.CurrentGameScenarioIsGlobalWarming())
 			{
 				strengthScale = 1 - strength / 12;
 			}
