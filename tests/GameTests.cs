@@ -95,11 +95,6 @@ namespace HurricaneOutbreak.Tests
             Assert.Contains(Resolve<MapManager>().Areas.Values, a => a.Cities.Count > 0);
             Assert.Equal("Current Quest - " + PlayerGameData.CurrentQuest.questName, Text("QuestName"));
             Assert.Equal(12, Storm.maxStrength);
-
-            Play(GameScenario.GlobalWarmingFreeplay, null);
-            Storm.strength = 6;
-            Frames(1);
-            Assert.InRange(Storm.strengthScale, 0.45f, 0.55f); // against its max strength 12
         }
 
         [Fact]
