@@ -119,8 +119,8 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
 
         public void ShowPage(int pageNumber)
         {
-            PageNumber = Mathf.Clamp(pageNumber, 0, _pages.Count - 1);
-            var normalizedPageNumber = PageNumber;
+            var normalizedPageNumber = Mathf.Clamp(pageNumber, 0, _pages.Count - 1);
+            PageNumber = normalizedPageNumber;
             _pages.ForEach(x => x.Hide());
             _pages[normalizedPageNumber].gameObject.SetActive(true);
             DoQuestPageButtons();
