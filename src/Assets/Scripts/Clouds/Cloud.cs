@@ -84,7 +84,7 @@ namespace Assets.Scripts.Clouds
 
             var degToGo = UnityEngine.Random.Range(0, 360);
             var velocity = UnityEngine.Random.Range(0.025f, 0.050f);
-            var rad = (float)degToGo * (Mathf.PI / 180);
+            var rad = degToGo * (Mathf.PI / 180);
 
             Vector2 v2 = new Vector2(Mathf.Cos(rad), Mathf.Sin(rad));
 

@@ -309,28 +309,28 @@ namespace Assets.Scripts.Hurricane
 
 		public void CalculateVelocity(float direction)
 		{
-			var t = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
+			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
 
-			var num = 1f + _speed * 0.15f;
-			num = Mathf.Clamp(num, 1, t);
+			var speedMultiplier = 1f + _speed * 0.15f;
+			speedMultiplier = Mathf.Clamp(speedMultiplier, 1, maxSpeedMultiplier);
 
-			var num2 = direction * 0.017453292f;
-			velocityCalc.Set(Mathf.Cos(num2), Mathf.Sin(num2));
-			velocityCalc *= num * 0.25f;
+			var radians = direction * 0.017453292f;
+			velocityCalc.Set(Mathf.Cos(radians), Mathf.Sin(radians));
+			velocityCalc *= speedMultiplier * 0.25f;
 
 			velocity = Vector2.MoveTowards(velocity, velocityCalc, 0.0005f);
 		}
 
 		public void PredictVelocity(float direction, ref Vector2 target)
 		{
-			var t = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
+			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
 
-			var num = 1f + _speed * 0.15f;
-			num = Mathf.Clamp(num, 1, t);
+			var speedMultiplier = 1f + _speed * 0.15f;
+			speedMultiplier = Mathf.Clamp(speedMultiplier, 1, maxSpeedMultiplier);
 
-			var num2 = direction * 0.017453292f;
-			predictVelocityCalc.Set(Mathf.Cos(num2), Mathf.Sin(num2));
-			predictVelocityCalc *= num * 0.25f;
+			var radians = direction * 0.017453292f;
+			predictVelocityCalc.Set(Mathf.Cos(radians), Mathf.Sin(radians));
+			predictVelocityCalc *= speedMultiplier * 0.25f;
 
 			target = Vector2.MoveTowards(target, predictVelocityCalc, 0.0005f);
 		}
@@ -347,19 +347,17 @@ namespace Assets.Scripts.Hurricane
 
 		private void UpdateStrength()
 		{
-			var waterTemp = _waterTemp;
-			var coudTemp = _averageCloudTemp;
-			var num = Math.Abs(waterTemp) < 0.01f ? 20f : 0f;
-			num = CityWithinHurricane ? 2f : num;
+			var decay = Math.Abs(_waterTemp) < 0.01f ? 20f : 0f;
+			decay = CityWithinHurricane ? 2f : decay;
 
-			num = isOverLand ? 15f - _skills.LandStrength : num;
+			decay = isOverLand ? 15f - _skills.LandStrength : decay;
 
 
-			var num2 = waterTemp * (0.3f * _skills.WaterStrength);
-			var num3 = coudTemp * (1.5f * _skills.WaterVapor);
+			var waterGrowth = _waterTemp * (0.3f * _skills.WaterStrength);
+			var vaporGrowth = _averageCloudTemp * (1.5f * _skills.WaterVapor);
 
-			var num4 = (num2 + num3 - num) * 0.01f;
-			strength += num4 * 0.032f;
+			var netGrowth = (waterGrowth + vaporGrowth - decay) * 0.01f;
+			strength += netGrowth * 0.032f;
 
 			if (strength <= 0.01f)
 			{

@@ -42,15 +42,15 @@ namespace Assets.Scripts.Hurricane
         {
             EventTrigger trigger = button.GetComponent<EventTrigger>();
 
-            Entry pointerEnterEntry = new Entry
+            Entry entry = new Entry
             {
                 callback = new TriggerEvent(),
                 eventID = type
             };
 
-            pointerEnterEntry.callback.AddListener((data) => callback.Invoke());
+            entry.callback.AddListener((data) => callback.Invoke());
 
-            trigger.triggers.Add(pointerEnterEntry);
+            trigger.triggers.Add(entry);
         }
 
         public void Tick()

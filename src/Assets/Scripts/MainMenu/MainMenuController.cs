@@ -23,7 +23,6 @@ namespace Assets.Scripts.MainMenu
 			this._realisticQuestUI = this._questUiFactory.Create(GameScenario.Realistic);
 			this._globalWarmingQuestUI = this._questUiFactory.Create(GameScenario.GlobalWarming);
 			this.menuRect = this.menuUI.GetComponent<RectTransform>();
-			this.menuRect = this.menuUI.GetComponent<RectTransform>();
 			this.realisticQuestRect = this._realisticQuestUI.Parent.GetComponent<RectTransform>();
 			this.globalWarmingQuestRect = this._globalWarmingQuestUI.Parent.GetComponent<RectTransform>();
 			this._skillTreeUI = this._uiPrefabFactory.Create("Prefabs/UI/SkillTreeUI");
@@ -120,20 +119,20 @@ namespace Assets.Scripts.MainMenu
 			if (this.animateUI && this.animatedRect != null && this.animatedRectOut != null)
 			{
 				float width = this.animatedRectOut.rect.width;
-				Vector2 vector = new Vector2(0f, 0f);
-				Vector2 a = new Vector2(width, 0f);
+				Vector2 inTarget = new Vector2(0f, 0f);
+				Vector2 outTarget = new Vector2(width, 0f);
 				if (this.animateUIReverse)
 				{
-					a = new Vector2(width, 0f);
+					outTarget = new Vector2(width, 0f);
 				}
 				else
 				{
-					a = new Vector2(-width, 0f);
+					outTarget = new Vector2(-width, 0f);
 				}
-				this.animatedRect.anchoredPosition = Vector2.MoveTowards(this.animatedRect.anchoredPosition, vector, 5000f * Time.deltaTime);
-				this.animatedRectOut.anchoredPosition = Vector2.MoveTowards(this.animatedRectOut.anchoredPosition, a, 5000f * Time.deltaTime);
-				Vector2 vector2 = this.animatedRect.anchoredPosition - vector;
-				if (vector2.magnitude <= 0.01f)
+				this.animatedRect.anchoredPosition = Vector2.MoveTowards(this.animatedRect.anchoredPosition, inTarget, 5000f * Time.deltaTime);
+				this.animatedRectOut.anchoredPosition = Vector2.MoveTowards(this.animatedRectOut.anchoredPosition, outTarget, 5000f * Time.deltaTime);
+				Vector2 distance = this.animatedRect.anchoredPosition - inTarget;
+				if (distance.magnitude <= 0.01f)
 				{
 					this.animateUI = false;
 					this.animateUIReverse = false;
@@ -166,8 +165,6 @@ namespace Assets.Scripts.MainMenu
 			this.menuUI.SetActive(false);
 			this._globalWarmingQuestUI.Hide();
 			this._realisticQuestUI.Hide();
-			this._globalWarmingQuestUI.Hide();
-			this._realisticQuestUI.Hide();
 			this._scenarioUI.Hide();
 			this.loadingBar.gameObject.SetActive(true);
 			this.@async = SceneManager.LoadSceneAsync("main");
@@ -192,18 +189,16 @@ namespace Assets.Scripts.MainMenu
 		{
 			MenuPage currentPage = this.GetCurrentPage();
 			this.AnimateUI(currentPage.To, currentPage.From, false);
-			int currentPage2 = this.CurrentPage;
-			this.CurrentPage = currentPage2 + 1;
+			this.CurrentPage++;
 			this.CurrentPage = Mathf.Clamp(this.CurrentPage, 0, this.QuestPages.Count);
 		}
 
 		public void PreviousPage()
 		{
-			int currentPage = this.CurrentPage;
-			this.CurrentPage = currentPage - 1;
+			this.CurrentPage--;
 			this.CurrentPage = Mathf.Clamp(this.CurrentPage, 0, this.QuestPages.Count);
-			MenuPage currentPage2 = this.GetCurrentPage();
-			this.AnimateUI(currentPage2.From, currentPage2.To, true);
+			MenuPage currentPage = this.GetCurrentPage();
+			this.AnimateUI(currentPage.From, currentPage.To, true);
 		}
 
 		private MenuPage GetCurrentPage()

@@ -42,12 +42,12 @@ namespace Assets.Scripts.Managers
         private bool _fastforward;
         private float _accumulator;
         private readonly WorkerManager _workerManager;
-        private readonly Assets.Scripts.UI.GameQuest.QuestCompleted.Factory _questCompleteFactory;
-        private readonly Assets.Scripts.UI.GameQuest.QuestFailed.Factory _questFailedFactory;
+        private readonly QuestCompleted.Factory _questCompleteFactory;
+        private readonly QuestFailed.Factory _questFailedFactory;
         private readonly Assets.Scripts.UI.Summary.SummaryUI.Factory _summaryFactory;
         private CurrentQuest _currentQuest;
 
-        public GameManager(SignalBus signalBus, PlayerDataManager playerDataManager, Assets.Scripts.Map.MapManager mapManager, HurricaneManager hurricaneManager, GameStatManager gameStatManager, UIPrefabFactory uiPrefabFactory, WorkerManager workerManager, TurningController turningController, CloudManager cloudManager, Assets.Scripts.UI.GameQuest.QuestCompleted.Factory questCompleteFactory, Assets.Scripts.UI.GameQuest.QuestFailed.Factory questFailedFactory)
+        public GameManager(SignalBus signalBus, PlayerDataManager playerDataManager, Assets.Scripts.Map.MapManager mapManager, HurricaneManager hurricaneManager, GameStatManager gameStatManager, UIPrefabFactory uiPrefabFactory, WorkerManager workerManager, TurningController turningController, CloudManager cloudManager, QuestCompleted.Factory questCompleteFactory, QuestFailed.Factory questFailedFactory)
         {
             _playerDataManager = playerDataManager;
             _mapManager = mapManager;
@@ -65,10 +65,6 @@ namespace Assets.Scripts.Managers
         public void Initialize()
         {
             _currentQuest = UnityEngine.Object.FindObjectOfType<CurrentQuest>();
-
-            GameObject.Find("GameUI");
-            GameObject.Find("CityIconUI");
-            GameObject.Find("HurricaneHUDUI");
 
             _fastForwardButton = GameObject.Find("FastForwardButton").GetComponent<GameSpeedButton>();
             _playPauseButton = GameObject.Find("PlayPauseButton").GetComponent<GameSpeedButton>();

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Managers
 			});
             _signalBus.Subscribe<RewardVideoCompletedSignal>(delegate ()
             {
-                this.IncreaseSkillPoints((int)5);
+                this.IncreaseSkillPoints(5);
             });
             this._signalBus.Subscribe<PurchaseSkillSignal>(delegate(PurchaseSkillSignal signal)
 			{
@@ -51,20 +51,18 @@ namespace Assets.Scripts.Managers
 					this._signalBus.Fire(new SkillPointChangeSignal(this.SkillPoints));
 				}
 			});
-			this._realisticQuests = (from x in Resources.LoadAll<Quest>($"Quests/Realistic/Cat{"1"}")
+			this._realisticQuests = (from x in Resources.LoadAll<Quest>("Quests/Realistic/Cat1")
 			orderby x.id
 			select x).ToList<Quest>();
 			for (int i = 2; i <= 5; i++)
 			{
-				List<Quest> collection = (from x in Resources.LoadAll<Quest>(string.Format("Quests/Realistic/Cat{0}", i))
+				this._realisticQuests.AddRange(from x in Resources.LoadAll<Quest>(string.Format("Quests/Realistic/Cat{0}", i))
 				orderby x.id
-				select x).ToList<Quest>();
-				this._realisticQuests.AddRange(collection);
+				select x);
 			}
-			List<Quest> collection2 = (from x in Resources.LoadAll<Quest>("Quests/GlobalWarming/Page1")
+			this._globalWarmingQuests.AddRange(from x in Resources.LoadAll<Quest>("Quests/GlobalWarming/Page1")
 			orderby x.id
-			select x).ToList<Quest>();
-			this._globalWarmingQuests.AddRange(collection2);
+			select x);
 		}
 
 		public bool CompletedAllQuests(GameScenario scenario)

@@ -20,8 +20,8 @@ namespace Assets.Scripts.Managers
 			this._allUpgrades.AddRange(this._abilities);
 			this._allUpgrades.AddRange(this._strength);
 			this._allUpgrades.AddRange(this._capacity);
-			signalBus.Subscribe<SkillPointChangeSignal>(new Action(this.GenerateSkillAggregate));
-			signalBus.Subscribe<PurchaseSkillSignal>(new Action(this.GenerateSkillAggregate));
+			signalBus.Subscribe<SkillPointChangeSignal>(this.GenerateSkillAggregate);
+			signalBus.Subscribe<PurchaseSkillSignal>(this.GenerateSkillAggregate);
 			this.GenerateSkillAggregate();
 		}
 
@@ -33,8 +33,7 @@ namespace Assets.Scripts.Managers
 			{
 				if (skillsPoints >= x.cost && this._playerDataManager.CanPurchaseSkill(x))
 				{
-					int num2 = count;
-					count = num2 + 1;
+					count++;
 				}
 			});
 			return count;
@@ -60,14 +59,8 @@ namespace Assets.Scripts.Managers
 			{
 				totalCapacityPoints += x.cost;
 			});
-			int num = totalAbilityPoints + totalCapacityPoints + totalStrengthPoints;
-			UnityEngine.Debug.Log(string.Format("TotalPoints {0} Capacity {1} Strength {2} Ability {3}", new object[]
-			{
-				num,
-				totalCapacityPoints,
-				totalStrengthPoints,
-				totalAbilityPoints
-			}));
+			int totalPoints = totalAbilityPoints + totalCapacityPoints + totalStrengthPoints;
+			UnityEngine.Debug.Log(string.Format("TotalPoints {0} Capacity {1} Strength {2} Ability {3}", totalPoints, totalCapacityPoints, totalStrengthPoints, totalAbilityPoints));
         }
 
 		private readonly PlayerDataManager _playerDataManager;

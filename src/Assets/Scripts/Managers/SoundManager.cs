@@ -105,18 +105,18 @@ namespace Assets.Scripts.Managers
 
 		private void UpdateHurricaneDamageSound()
 		{
-			float num = 1f;
+			float targetVolume = 1f;
 			float volume = this.HurricaneDamage.volume;
-			num = Mathf.Clamp(num, 0f, this.HurricaneWind.volume);
-			this.HurricaneDamage.volume = Mathf.Lerp(volume, num * this._soundVolume, 0.5f * Time.deltaTime);
+			targetVolume = Mathf.Clamp(targetVolume, 0f, this.HurricaneWind.volume);
+			this.HurricaneDamage.volume = Mathf.Lerp(volume, targetVolume * this._soundVolume, 0.5f * Time.deltaTime);
 		}
 
 		private void UpdateHurricaneWindSound()
 		{
-			float num = this._camera.orthographicSize / 15f;
-			float num2 = 1f - num;
-			num2 = Mathf.Clamp(num2, 0f, 1f);
-			this.HurricaneWind.volume = num2 * this._soundVolume;
+			float zoom = this._camera.orthographicSize / 15f;
+			float windVolume = 1f - zoom;
+			windVolume = Mathf.Clamp(windVolume, 0f, 1f);
+			this.HurricaneWind.volume = windVolume * this._soundVolume;
 		}
 
 		[Header("Audio Sources")]

@@ -155,10 +155,10 @@ namespace Assets.Scripts.Map
 
             var areas = new List<AreaFileData>();
 
-            foreach (var city1 in _map.cities)
+            foreach (var city in _map.cities)
             {
-                var ctry = _map.GetCountry(city1.countryIndex);
-                var province = _map.GetProvince(city1.province, ctry.name);
+                var ctry = _map.GetCountry(city.countryIndex);
+                var province = _map.GetProvince(city.province, ctry.name);
 
                 var gdp = 1000;
 
@@ -175,8 +175,8 @@ namespace Assets.Scripts.Map
 
                 if (province == null)
                 {
-                    Debug.LogError("could not find country or province for city " + city1.name + " that " +
-                                   "claims province " + city1.province);
+                    Debug.LogError("could not find country or province for city " + city.name + " that " +
+                                   "claims province " + city.province);
                     errors++;
                 }
                 else
@@ -242,17 +242,17 @@ namespace Assets.Scripts.Map
 
                     var pGdpScale = (pGdp > 0 ? pGdp / maxPerCapita : 0);
 
-                    var height = _mapHelper.CalculateHeight(city1.unity2DLocation) * 10;
+                    var height = _mapHelper.CalculateHeight(city.unity2DLocation) * 10;
 
-                    if (!area.Cities.Exists(x => x.Id == city1.uniqueId))
+                    if (!area.Cities.Exists(x => x.Id == city.uniqueId))
                     {
-                        var pos = _map.Map2DToWorldPosition(city1.unity2DLocation, 0);
+                        var pos = _map.Map2DToWorldPosition(city.unity2DLocation, 0);
 
                         var cityFileData = new CityFileData
                         {
-                            Id = city1.uniqueId,
-                            Name = city1.name,
-                            Population = city1.population,
+                            Id = city.uniqueId,
+                            Name = city.name,
+                            Population = city.population,
                             Position = new Position2
                             {
                                 X = pos.x,

@@ -9,7 +9,7 @@ namespace Assets.Scripts.PlayerGame
         public int Id;
         public Vector3 Position;
         public string Name;
-        public long Popululation;
+        public long Population;
         public long PopulationKilled;
 
         public long FloodKilled;
@@ -28,8 +28,8 @@ namespace Assets.Scripts.PlayerGame
 
         public float FloodDamgePercentage => this.FloodDamage != 0 ? (float)this.FloodDamage / (float)TotalFloodHealth : 0f;
         public float StructureDamgePercentage => this.StructureDamage != 0 ? (float)this.StructureDamage / (float)TotalStructureHealth : 0f;
-        public float EvacuatedPercentage => this.Evacuated != 0 ? (float)this.Evacuated / (float)this.Popululation : 0f;
-        public float PreparedPercentage => this.Prepared != 0 ? (float)this.Prepared / (float)this.Popululation : 0f;
+        public float EvacuatedPercentage => this.Evacuated != 0 ? (float)this.Evacuated / (float)this.Population : 0f;
+        public float PreparedPercentage => this.Prepared != 0 ? (float)this.Prepared / (float)this.Population : 0f;
         public bool HasDamage => PopulationKilled > 0 || FloodDamage > 0 || StructureDamage > 0;
 
         public bool HasAnyDamage => PopulationKilled > 0 || FloodDamage > 0 || StructureDamage > 0 || Prepared > 0 || Evacuated > 0;

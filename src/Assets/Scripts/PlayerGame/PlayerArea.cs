@@ -72,11 +72,11 @@ namespace Assets.Scripts.PlayerGame
 
         public void AddPlayerCity(CityFileData cityData)
         {
-            this.AreaDamage.Popululation += cityData.Population;
+            this.AreaDamage.Population += cityData.Population;
             this.AreaDamage.TotalFloodHealth += cityData.TotalFloodHealth;
             this.AreaDamage.TotalStructureHealth += cityData.TotalStructureHealth;
 
-            this.AreaDamageTotal.Popululation += cityData.Population;
+            this.AreaDamageTotal.Population += cityData.Population;
             this.AreaDamageTotal.TotalFloodHealth += cityData.TotalFloodHealth;
             this.AreaDamageTotal.TotalStructureHealth += cityData.TotalStructureHealth;
 

@@ -6,7 +6,7 @@ namespace Assets.Scripts
     public class ThreadIntervalTimer
     {
         private DateTime _intervalStartTime = DateTime.UtcNow;
-        private double DamageIntervalDiff => (DateTime.UtcNow - _intervalStartTime).TotalSeconds;
+        private double ElapsedSeconds => (DateTime.UtcNow - _intervalStartTime).TotalSeconds;
 
         private readonly Action _onTimerInterval;
         private float _intervalSeconds;
@@ -40,7 +40,7 @@ namespace Assets.Scripts
 
         public void Tick()
         {
-            if(DamageIntervalDiff < _intervalSeconds)
+            if(ElapsedSeconds < _intervalSeconds)
             {
                 return;
             }

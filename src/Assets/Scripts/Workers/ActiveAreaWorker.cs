@@ -59,15 +59,15 @@ namespace Assets.Scripts.Workers
         {
             foreach(var area in ActiveAreas)
             {
-                var areaMin = new Vector3(area.AreaRect.xMin, area.AreaRect.yMax);
-                var areaMax = new Vector3(area.AreaRect.xMax, area.AreaRect.yMax);
-                var areaMin2 = new Vector3(area.AreaRect.xMin, area.AreaRect.yMin);
-                var areaMax2 = new Vector3(area.AreaRect.xMax, area.AreaRect.yMin);
+                var topLeft = new Vector3(area.AreaRect.xMin, area.AreaRect.yMax);
+                var topRight = new Vector3(area.AreaRect.xMax, area.AreaRect.yMax);
+                var bottomLeft = new Vector3(area.AreaRect.xMin, area.AreaRect.yMin);
+                var bottomRight = new Vector3(area.AreaRect.xMax, area.AreaRect.yMin);
 
-                Debug.DrawLine(areaMin, areaMax, Color.green);
-                Debug.DrawLine(areaMax, areaMax2, Color.green);
-                Debug.DrawLine(areaMax2, areaMin2, Color.green);
-                Debug.DrawLine(areaMin2, areaMin, Color.green);
+                Debug.DrawLine(topLeft, topRight, Color.green);
+                Debug.DrawLine(topRight, bottomRight, Color.green);
+                Debug.DrawLine(bottomRight, bottomLeft, Color.green);
+                Debug.DrawLine(bottomLeft, topLeft, Color.green);
             }
         }
     }

@@ -37,10 +37,10 @@ namespace Assets.Scripts.Workers
             }
             _createDamageIntervals.Clear();
 
-            foreach (var mid in _removeDamageIntervals)
+            foreach (var id in _removeDamageIntervals)
             {
-                _areaDamageIntervalPool.Despawn(_intervalAreaDamageTimers[mid]);
-                _intervalAreaDamageTimers.Remove(mid);
+                _areaDamageIntervalPool.Despawn(_intervalAreaDamageTimers[id]);
+                _intervalAreaDamageTimers.Remove(id);
             }
             _removeDamageIntervals.Clear();
 

@@ -49,12 +49,12 @@ namespace Assets.Scripts.Workers
                 if (!_warnedCities.Contains(id))
                     WarnCity(_mapManager.FindPlayerCity(id));
             }
-            foreach (var name in _warnedCities.Except(_warnedCitiesThread).ToList())
+            foreach (var id in _warnedCities.Except(_warnedCitiesThread).ToList())
             {
-                var icon = _warnedCityIcons[name];
+                var icon = _warnedCityIcons[id];
                 _warnedCityIconPool.Despawn(icon);
-                _warnedCities.Remove(name);
-                _warnedCityIcons.Remove(name);
+                _warnedCities.Remove(id);
+                _warnedCityIcons.Remove(id);
             }
             foreach (var name in _warnedAreasThread)
             {

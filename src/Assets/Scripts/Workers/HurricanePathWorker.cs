@@ -87,13 +87,13 @@ namespace Assets.Scripts.Workers
                 var bot = perp * -_hurricaneManager.radius;
                 var localTop = top;
                 var localBot = bot;
-                var toppyTop = _lastPosLocal + top;
-                var toppyBot = _lastPosLocal + bot;
+                var lastLocalTop = _lastPosLocal + top;
+                var lastLocalBot = _lastPosLocal + bot;
                 var propTop = _relPos + localTop;
                 var propBot = _relPos + localBot;
 
-                FindMinMax(toppyTop, ref _min, ref _max);
-                FindMinMax(toppyBot, ref _min, ref _max);
+                FindMinMax(lastLocalTop, ref _min, ref _max);
+                FindMinMax(lastLocalBot, ref _min, ref _max);
                 FindMinMax(propTop, ref _min, ref _max);
                 FindMinMax(propBot, ref _min, ref _max);
 

@@ -19,21 +19,21 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
         public UnityEngine.GameObject Completed;
         public UnityEngine.GameObject Locked;
 
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private SignalBus _signalBus;
         private Button _button;
 
         [Inject]
-        public void Init(GameScenario scenario, Scriptable.Quests.Quest quest, SignalBus signalBus, PlayerDataManager playerGameManager, GoalItem.Factory goalItemFactory)
+        public void Init(GameScenario scenario, Scriptable.Quests.Quest quest, SignalBus signalBus, PlayerDataManager playerDataManager, GoalItem.Factory goalItemFactory)
         {
             _signalBus = signalBus;
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
 
             Scenario = scenario;
             Quest = quest;
 
             QuestText.text = Quest.questName;
-            var questCompleted = playerGameManager.QuestCompleted(Quest.id);
+            var questCompleted = playerDataManager.QuestCompleted(Quest.id);
             var questUnlocked = Unlocked();
 
             _button = GetComponent<Button>();
@@ -74,7 +74,7 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
 			if (Quest.id == 1 || Quest.id == 101) {
 				return true;
 			}
-			return _playerGameManager.QuestCompleted(Quest.id - 1);
+			return _playerDataManager.QuestCompleted(Quest.id - 1);
 		}
 
 		public class Factory : PlaceholderFactory<GameScenario, Scriptable.Quests.Quest, QuestButton>

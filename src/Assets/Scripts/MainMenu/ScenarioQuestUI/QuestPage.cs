@@ -43,8 +43,8 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
                                                             .ToList ();
                     break;
                 case GameScenario.GlobalWarming:
-                    var gwMajorIterationIndex = pageNumber + 1;
-                    allQuests = Resources.LoadAll<Quest>($"Quests/GlobalWarming/Page{gwMajorIterationIndex}")
+                    var gwPageNumber = pageNumber + 1;
+                    allQuests = Resources.LoadAll<Quest>($"Quests/GlobalWarming/Page{gwPageNumber}")
                                                             .OrderBy(x => x.id)
                                                             .ToList();
                     globalWarmingIdOffset = 100;

@@ -98,7 +98,6 @@ namespace Assets.Scripts.MainMenu.ScenarioQuestUI
                 page.transform.SetParent(QuestPageContainer.transform);
                 page.transform.position = Vector3.zero;
                 page.transform.localScale = Vector3.one;
-                var questPageRect = page.GetComponent<RectTransform>();
                 page.Hide();
                 _pages.Add(page);
             }

@@ -11,14 +11,14 @@ namespace Assets.Scripts.UI.CityInfo
     {
         public List<Scriptable.Skills.AbilitySkill> Abilities;
         public List<Image> AbilityIcons;
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private Scrollbar _scrollbar;
         private Text _valueText;
 
         [Inject]
-        private void Init(PlayerDataManager playerGameManager)
+        private void Init(PlayerDataManager playerDataManager)
         {
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
 
         }
 
@@ -75,7 +75,7 @@ namespace Assets.Scripts.UI.CityInfo
             for (var i = 0; i < Abilities.Count; i++)
             {
                 var ability = Abilities[i];
-                if (_playerGameManager.HasSkill(ability))
+                if (_playerDataManager.HasSkill(ability))
                 {
                     AbilityIcons[i].gameObject.SetActive(true);
                     AbilityIcons[i].sprite = ability.icon;

@@ -29,7 +29,7 @@ namespace Assets.Scripts.UI.GameQuest
         public long TotalCountryFloodDamage;
         public long TotalCountryStructureDamage;
 
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private Dictionary<string, Toggle> _questGoalToggles;
         private SignalBus _signalBus;
         private HurricaneManager _hurricaneManager;
@@ -45,12 +45,12 @@ namespace Assets.Scripts.UI.GameQuest
         private long _ticksIn10Minutes = 18000;
 
         [Inject]
-        private void Init(SignalBus signalBus, PlayerDataManager playerGameManager, HurricaneManager hurricaneManager,
+        private void Init(SignalBus signalBus, PlayerDataManager playerDataManager, HurricaneManager hurricaneManager,
             GameStatManager gameStatManager, MapManager mapManager, Goal.Factory goalFactory,
             AreaIndicatorController.Factory areaIndicatorFactory)
         {
             _signalBus = signalBus;
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
             _hurricaneManager = hurricaneManager;
             _gameStatManager = gameStatManager;
             _mapManager = mapManager;
@@ -80,12 +80,12 @@ namespace Assets.Scripts.UI.GameQuest
         {
             foreach (QuestGoal g in Current.goals)
             {
-                Component tempGoal = (Component) _goalFactory.Create();
-                Toggle questCheckbox = tempGoal.GetComponentInChildren<Toggle>();
-                Text questText = tempGoal.GetComponentInChildren<Text>();
+                Goal goal = _goalFactory.Create();
+                Toggle questCheckbox = goal.GetComponentInChildren<Toggle>();
+                Text questText = goal.GetComponentInChildren<Text>();
 
                 questText.text = g.name;
-                tempGoal.GetComponent<Goal>().QuestGoal = g;
+                goal.QuestGoal = g;
                 _questGoalToggles.Add(g.name, questCheckbox);
             }
         }

@@ -199,6 +199,6 @@ namespace Assets.Scripts.UI.GameQuest
             }
         }
 
-        public class Factory : PlaceholderFactory<Scripts.UI.GameQuest.Goal>{}
+        public class Factory : PlaceholderFactory<Goal>{}
     }
 }

@@ -9,13 +9,13 @@ namespace Assets.Scripts.UI.GameUI
 {
     public class GameUI : MonoBehaviour
     {
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private SignalBus _signalBus;
 
         [Inject]
-        public void Init(PlayerDataManager playerGameManager, SignalBus signalBus)
+        public void Init(PlayerDataManager playerDataManager, SignalBus signalBus)
         {
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
             _signalBus = signalBus;
         }
                         

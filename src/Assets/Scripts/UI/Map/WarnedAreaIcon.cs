@@ -22,8 +22,8 @@ namespace Assets.Scripts.UI.Map
 
         private void Update()
         {
-            var height = 1 - _cam.orthographicSize / 15;
-            GetComponent<RectTransform>().localScale = new Vector3(1 * height, 1 * height, 1 * height);
+            var scale = 1 - _cam.orthographicSize / 15;
+            GetComponent<RectTransform>().localScale = new Vector3(1 * scale, 1 * scale, 1 * scale);
 
             UpdatePosition();
             

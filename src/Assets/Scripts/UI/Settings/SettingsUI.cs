@@ -38,7 +38,7 @@ namespace Assets.Scripts.UI.Settings
             {
                 _signalBus.Fire(new SettingsChangedSignal(MusicVolumeSlider.value, SoundVolumeSlider.value));
             }));
-            SoundVolumeSlider.onValueChanged.AddListener((musicVolume =>
+            SoundVolumeSlider.onValueChanged.AddListener((soundVolume =>
             {
                 _signalBus.Fire(new SettingsChangedSignal(MusicVolumeSlider.value, SoundVolumeSlider.value));
             }));

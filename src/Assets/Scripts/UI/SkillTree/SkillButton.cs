@@ -20,7 +20,7 @@ namespace Assets.Scripts.UI.SkillTree
         public LineDirection Output;
 
         private List<SkillButton> _allSkillButtons = new List<SkillButton>();
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private SkillLine.Factory _lineFactory;
         private SelectedSkillIcon.Factory _selectedSkillIconFactory;
         private SkillPanel _parentSkillPanel;
@@ -29,9 +29,9 @@ namespace Assets.Scripts.UI.SkillTree
         private SignalBus _signalBus;
         
         [Inject]
-        private void Init(PlayerDataManager playerGameManager, SkillLine.Factory lineFactory, SelectedSkillIcon.Factory selectedSkillIconFactory, SignalBus signalBus)
+        private void Init(PlayerDataManager playerDataManager, SkillLine.Factory lineFactory, SelectedSkillIcon.Factory selectedSkillIconFactory, SignalBus signalBus)
         {
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
             _lineFactory = lineFactory;
             _signalBus = signalBus;
             _selectedSkillIconFactory = selectedSkillIconFactory;
@@ -73,7 +73,7 @@ namespace Assets.Scripts.UI.SkillTree
 
         private void UpdateSkillIcon()
         {
-            _image.sprite = _playerGameManager.HasSkill(Skill) ? Skill.icon : Skill.icongs;
+            _image.sprite = _playerDataManager.HasSkill(Skill) ? Skill.icon : Skill.icongs;
         }
 
         private void CreateLineToDependencies()
@@ -145,7 +145,7 @@ namespace Assets.Scripts.UI.SkillTree
                 line.GetComponent<UILineRenderer>().Points = points.ToArray();
                 var skillLine = line.GetComponent<SkillLine>();
                 skillLine.Skill = rectSkill.Skill;
-                if (_playerGameManager.HasSkill(rectSkill.Skill))
+                if (_playerDataManager.HasSkill(rectSkill.Skill))
                 {
                     skillLine.SetLineColor(Color.green);
                 }

@@ -17,15 +17,15 @@ namespace Assets.Scripts.UI.SkillTree
         public Text DescriptionCostText;
         public Text UpgradeStatText;
 
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private SkillButtonSignal _skillButtonSignal;
         private BaseSkill _selectedSkill;
         private SignalBus _signalBus;
         
         [Inject]
-        private void Init(PlayerDataManager playerGameManager, SignalBus signalBus)
+        private void Init(PlayerDataManager playerDataManager, SignalBus signalBus)
         {
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
             _signalBus = signalBus;
             
             // Signals
@@ -68,7 +68,7 @@ namespace Assets.Scripts.UI.SkillTree
             var lines = FindObjectsOfType<SkillLine>();
             foreach (var line in lines)
             {
-                if (_playerGameManager.HasSkill(line.Skill))
+                if (_playerDataManager.HasSkill(line.Skill))
                 {
                     line.SetLineColor(Color.green);
                 }
@@ -82,13 +82,13 @@ namespace Assets.Scripts.UI.SkillTree
                 return;
             }
 
-            var hasDependancyOne = _selectedSkill.dependsOn == null || _playerGameManager.HasSkill(_selectedSkill.dependsOn);
-            var hasDependancyTwo = _selectedSkill.dependsOn2 != null && _playerGameManager.HasSkill(_selectedSkill.dependsOn2);
+            var hasDependancyOne = _selectedSkill.dependsOn == null || _playerDataManager.HasSkill(_selectedSkill.dependsOn);
+            var hasDependancyTwo = _selectedSkill.dependsOn2 != null && _playerDataManager.HasSkill(_selectedSkill.dependsOn2);
             var hasDependancy = hasDependancyOne || hasDependancyTwo;
-            var hasSkill = _playerGameManager.HasSkill(_selectedSkill);
+            var hasSkill = _playerDataManager.HasSkill(_selectedSkill);
             PurchaseButton.gameObject.SetActive(!hasSkill);
             PurchasedIcon.gameObject.SetActive(hasSkill);
-            PurchaseButton.interactable = _selectedSkill && _playerGameManager.CanPurchaseSkill(_selectedSkill) && hasDependancy;
+            PurchaseButton.interactable = _selectedSkill && _playerDataManager.CanPurchaseSkill(_selectedSkill) && hasDependancy;
         }
     }
 }

@@ -11,13 +11,13 @@ namespace Assets.Scripts.UI.SkillTree
         public Text SkillPointText;
         public Button CloseButton;
 
-        private PlayerDataManager _playerGameManager;
+        private PlayerDataManager _playerDataManager;
         private SignalBus _signalBus;
 
         [Inject]
-        private void Init(PlayerDataManager playerGameManager, SignalBus signalBus)
+        private void Init(PlayerDataManager playerDataManager, SignalBus signalBus)
         {
-            _playerGameManager = playerGameManager;
+            _playerDataManager = playerDataManager;
             _signalBus = signalBus;
 
             _signalBus.Subscribe<SkillTreeUIToggleSignal>(Toggle);
@@ -31,7 +31,7 @@ namespace Assets.Scripts.UI.SkillTree
         
         private void Start()
         {
-           SkillPointText.text = $"{_playerGameManager.SkillPoints} Hurricane Points Available";
+           SkillPointText.text = $"{_playerDataManager.SkillPoints} Hurricane Points Available";
         }
 
         public override void Toggle()
