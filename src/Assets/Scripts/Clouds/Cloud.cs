@@ -84,7 +84,7 @@ namespace Assets.Scripts.Clouds
 
             var degToGo = UnityEngine.Random.Range(0, 360);
             var velocity = UnityEngine.Random.Range(0.025f, 0.050f);
-            var rad = degToGo * (Mathf.PI / 180);
+            var rad = degToGo * Mathf.Deg2Rad;
 
             Vector2 v2 = new Vector2(Mathf.Cos(rad), Mathf.Sin(rad));
 
@@ -134,7 +134,7 @@ namespace Assets.Scripts.Clouds
 
         private void DoPosition()
         {
-            _position = _position + (_velocity * HurricaneMover.FIXED_TIME);
+            _position = _position + (_velocity * Consts.timeStep);
 
             _isOverLand = _mapManager.GetCurrentArea(_position) != null;
 
@@ -146,12 +146,12 @@ namespace Assets.Scripts.Clouds
             if (Temperature >= _maxTemp)
             {
                 Temperature = _maxTemp;
-                _liveTimer += HurricaneMover.FIXED_TIME;
+                _liveTimer += Consts.timeStep;
             }
 
             var growthRate = _liveTimer > _liveTime ? -_growthRate : _growthRate;
 
-            Temperature += growthRate * HurricaneMover.FIXED_TIME;
+            Temperature += growthRate * Consts.timeStep;
         }
 
         private void DoDrain()
@@ -161,9 +161,9 @@ namespace Assets.Scripts.Clouds
                 return;
             }
 
-            var growthRate = _skillsManager.SkillsAggregate.WaterVapor <= 0 ? 0f : 2f;
+            var growthRate = _skillsManager.SkillsAggregate.WaterVapor <= 0 ? 0f : Consts.waterVaporDrainRate;
 
-            Temperature -= growthRate * HurricaneMover.FIXED_TIME;
+            Temperature -= growthRate * Consts.timeStep;
         }
 
         private void DoTemperature()

@@ -30,7 +30,7 @@ namespace Assets.Scripts.Clouds
 
         public void Tick()
         {
-            _spawnTimer += HurricaneMover.FIXED_TIME;
+            _spawnTimer += Consts.timeStep;
 
             if(_spawnTimer >= _spawnIntervalSeconds)
             {

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Hurricane
 
 			_trailRenderer = GetComponent<TrailRenderer>();
 			_lineRenderer = GetComponent<LineRenderer>();
-			_lineRenderer.positionCount = 15;
+			_lineRenderer.positionCount = Consts.predictionPathLength;
 			_trailRenderer.enabled = false;
 		}
 

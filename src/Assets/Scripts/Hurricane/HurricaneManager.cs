@@ -33,7 +33,7 @@ namespace Assets.Scripts.Hurricane
 
 		[Tooltip("Gust strength multiplier")]
 		public float gustStrength = 0.1f;
-		public float strength = 0.3f;
+		public float strength = Consts.hurricaneStartStrength;
 		public string stormStatus = string.Empty;
 		public float radius = 1f;
 
@@ -130,7 +130,7 @@ namespace Assets.Scripts.Hurricane
 
 		public void Tick()
 		{
-			if (strength > 0.01f)
+			if (strength > Consts.hurricaneMinStrength)
 			{
 				UpdateVelocity();
 				UpdatePositioning();
@@ -147,7 +147,7 @@ namespace Assets.Scripts.Hurricane
 		{
 			tropicalStormCategory = 0;
 			category = 0;
-			strength = 0.3f;
+			strength = Consts.hurricaneStartStrength;
 
 			if (PlayerGameData.CurrentQuest.historicalSpawn)
 			{
@@ -164,18 +164,18 @@ namespace Assets.Scripts.Hurricane
 			if (PlayerGameData.GameScenario == GameScenario.GlobalWarming
 			    || PlayerGameData.GameScenario == GameScenario.GlobalWarmingFreeplay)
 			{
-				maxStrength = 12;
-				maxWindSpeed = 900;
+				maxStrength = Consts.gwHurricaneMaxStrength;
+				maxWindSpeed = Consts.gwHurricaneMaxWindSpeed;
 			}
 			else
 			{
-				maxStrength = 7;
-				maxWindSpeed = 199.9f;
+				maxStrength = Consts.hurricaneMaxStrength;
+				maxWindSpeed = Consts.hurricaneMaxWindSpeed;
 			}
 
 			if (!PlayerGameData.CurrentGameScenarioIsFreeplay())
 			{
-				maxStrength = PlayerGameData.CurrentQuest == null ? 7 : PlayerGameData.CurrentQuest.maxstrength;
+				maxStrength = PlayerGameData.CurrentQuest == null ? Consts.hurricaneMaxStrength : PlayerGameData.CurrentQuest.maxstrength;
 			}
 
 			_hurricane.ResetTrail = true;
@@ -301,36 +301,36 @@ namespace Assets.Scripts.Hurricane
 
 		private void UpdatePositioning()
 		{
-			position.x += velocity.x * 0.032f;
-			position.y += velocity.y * 0.032f;
+			position.x += velocity.x * Consts.timeStep;
+			position.y += velocity.y * Consts.timeStep;
 
 			isOverLand = _mapManager.GetCurrentArea(position) != null;
 		}
 
 		public void CalculateVelocity(float direction)
 		{
-			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
+			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * Consts.speedScale;
 
-			var speedMultiplier = 1f + _speed * 0.15f;
+			var speedMultiplier = 1f + _speed * Consts.speedScale;
 			speedMultiplier = Mathf.Clamp(speedMultiplier, 1, maxSpeedMultiplier);
 
-			var radians = direction * 0.017453292f;
+			var radians = direction * Mathf.Deg2Rad;
 			velocityCalc.Set(Mathf.Cos(radians), Mathf.Sin(radians));
-			velocityCalc *= speedMultiplier * 0.25f;
+			velocityCalc *= speedMultiplier * Consts.accelMulti;
 
 			velocity = Vector2.MoveTowards(velocity, velocityCalc, 0.0005f);
 		}
 
 		public void PredictVelocity(float direction, ref Vector2 target)
 		{
-			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * 0.15f;
+			var maxSpeedMultiplier = 1f + _skillsManager.SkillsAggregate.HurricaneVelocity * Consts.speedScale;
 
-			var speedMultiplier = 1f + _speed * 0.15f;
+			var speedMultiplier = 1f + _speed * Consts.speedScale;
 			speedMultiplier = Mathf.Clamp(speedMultiplier, 1, maxSpeedMultiplier);
 
-			var radians = direction * 0.017453292f;
+			var radians = direction * Mathf.Deg2Rad;
 			predictVelocityCalc.Set(Mathf.Cos(radians), Mathf.Sin(radians));
-			predictVelocityCalc *= speedMultiplier * 0.25f;
+			predictVelocityCalc *= speedMultiplier * Consts.accelMulti;
 
 			target = Vector2.MoveTowards(target, predictVelocityCalc, 0.0005f);
 		}
@@ -347,29 +347,29 @@ namespace Assets.Scripts.Hurricane
 
 		private void UpdateStrength()
 		{
-			var decay = Math.Abs(_waterTemp) < 0.01f ? 20f : 0f;
-			decay = CityWithinHurricane ? 2f : decay;
+			var decay = Math.Abs(_waterTemp) < 0.01f ? Consts.rateOfDecayDefault : 0f;
+			decay = CityWithinHurricane ? Consts.rateOfHurricaneDecayNearCity : decay;
 
-			decay = isOverLand ? 15f - _skills.LandStrength : decay;
+			decay = isOverLand ? Consts.rateOfLandDecay - _skills.LandStrength : decay;
 
 
-			var waterGrowth = _waterTemp * (0.3f * _skills.WaterStrength);
-			var vaporGrowth = _averageCloudTemp * (1.5f * _skills.WaterVapor);
+			var waterGrowth = _waterTemp * (Consts.waterGrowthRate * _skills.WaterStrength);
+			var vaporGrowth = _averageCloudTemp * (Consts.waterVaporGrowthRate * _skills.WaterVapor);
 
-			var netGrowth = (waterGrowth + vaporGrowth - decay) * 0.01f;
-			strength += netGrowth * 0.032f;
+			var netGrowth = (waterGrowth + vaporGrowth - decay) * Consts.netStrengthMulti;
+			strength += netGrowth * Consts.timeStep;
 
-			if (strength <= 0.01f)
+			if (strength <= Consts.hurricaneMinStrength)
 			{
 				_signalBus.Fire(new QuestFailedSignal(PlayerGameData.CurrentQuest, "Hurricane has died."));
 			}
 
 			strength = Mathf.Clamp(strength, 0, maxStrength - 0.001f);
 
-			strengthScale = 1 - strength / 7;
+			strengthScale = 1 - strength / Consts.hurricaneMaxStrength;
 			if (PlayerGameData.CurrentGameScenarioIsGlobalWarming())
 			{
-				strengthScale = 1 - strength / 12;
+				strengthScale = 1 - strength / Consts.gwHurricaneMaxStrength;
 			}
 
 			strengthScale = Mathf.Clamp(strengthScale, 0.25f, 1);

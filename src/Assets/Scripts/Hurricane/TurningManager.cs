@@ -21,7 +21,7 @@ namespace Assets.Scripts.Hurricane
 
         private bool _recovering;
 
-        public float TurnPercentage => TurnAmountRemaining / 100;
+        public float TurnPercentage => TurnAmountRemaining / Consts.defaultMaxTurnAmount;
 
         public TurningManager(SignalBus signalBus, SkillsManager skillsManager, SpawnManager spawnManager)
         {
@@ -32,8 +32,8 @@ namespace Assets.Scripts.Hurricane
 
             signalBus.Subscribe<GameReadySignal>(() =>
             {
-                TurnSpeed = 15f + _skillsManager.SkillsAggregate.TurnSpeed;
-                TurnRecoveryRate = 2f + _skillsManager.SkillsAggregate.TurnRecoveryRate;
+                TurnSpeed = Consts.defaultTurnSpeed + _skillsManager.SkillsAggregate.TurnSpeed;
+                TurnRecoveryRate = Consts.defaultTurnRecoveryRate + _skillsManager.SkillsAggregate.TurnRecoveryRate;
             });
 
             signalBus.Subscribe<GameResetSignal>(() =>
@@ -45,10 +45,10 @@ namespace Assets.Scripts.Hurricane
         public void Reset()
         {
             TurningDirection = 270;
-            TurnAmountRemaining = 100;
-            TurnDepletionRate = 12;
-            TurnSpeed = 15f + _skillsManager.SkillsAggregate.TurnSpeed;
-            TurnRecoveryRate = 2f + _skillsManager.SkillsAggregate.TurnRecoveryRate;
+            TurnAmountRemaining = Consts.defaultMaxTurnAmount;
+            TurnDepletionRate = Consts.defaultTurnDepletionRate;
+            TurnSpeed = Consts.defaultTurnSpeed + _skillsManager.SkillsAggregate.TurnSpeed;
+            TurnRecoveryRate = Consts.defaultTurnRecoveryRate + _skillsManager.SkillsAggregate.TurnRecoveryRate;
 
             TurningDirection = PlayerGameData.CurrentQuest.historicalSpawn ? _spawnManager.HistorialSpawn.Angle : _spawnManager.RandomSpawn.Angle;
         }
@@ -59,11 +59,11 @@ namespace Assets.Scripts.Hurricane
 
             if ((left || right) && !_recovering)
             {
-                TurnAmountRemaining -= TurnDepletionRate * HurricaneMover.FIXED_TIME;
+                TurnAmountRemaining -= TurnDepletionRate * Consts.timeStep;
 
                 if (TurnAmountRemaining > 0 && !_recovering)
                 {
-                    TurningDirection += speed * HurricaneMover.FIXED_TIME;
+                    TurningDirection += speed * Consts.timeStep;
 
                     if (TurningDirection > 360)
                     {
@@ -82,15 +82,15 @@ namespace Assets.Scripts.Hurricane
             }
             else
             {
-                TurnAmountRemaining += TurnRecoveryRate * HurricaneMover.FIXED_TIME;
+                TurnAmountRemaining += TurnRecoveryRate * Consts.timeStep;
 
-                if (TurnAmountRemaining > 3)
+                if (TurnAmountRemaining > Consts.minimumTurningAmount)
                 {
                     _recovering = false;
                 }
             }
 
-            TurnAmountRemaining = Mathf.Clamp(TurnAmountRemaining, 0, 100);
+            TurnAmountRemaining = Mathf.Clamp(TurnAmountRemaining, 0, Consts.defaultMaxTurnAmount);
         }
     }
 }

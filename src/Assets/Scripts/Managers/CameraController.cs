@@ -55,7 +55,7 @@ namespace Assets.Scripts.Managers
             panDelta = Vector2.zero;
 
             overGameObject = EventSystem.current.IsPointerOverGameObject();
-            zoomedPanSpeed = cam.orthographicSize / 15f;
+            zoomedPanSpeed = cam.orthographicSize / Consts.maxZoom;
 
             if (Input.touchSupported && Input.touchCount == 1)
             {
@@ -109,7 +109,7 @@ namespace Assets.Scripts.Managers
                 cam.orthographicSize -= Input.mouseScrollDelta.y;
             }
 
-            cam.orthographicSize = Mathf.Clamp(cam.orthographicSize, 1, 15);
+            cam.orthographicSize = Mathf.Clamp(cam.orthographicSize, Consts.minZoom, Consts.maxZoom);
 
             cameraPosition = _hurricaneManager.position;
             cameraPosition.z = -2;

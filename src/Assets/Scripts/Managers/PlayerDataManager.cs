@@ -72,8 +72,8 @@ namespace Assets.Scripts.Managers
 
 		public void UpdateSoundSettings(float music, float sound)
 		{
-			PlayerPrefs.SetFloat("musicVolume", music);
-			PlayerPrefs.SetFloat("soundVolume", sound);
+			PlayerPrefs.SetFloat(Consts.playerPrefMusicVolume, music);
+			PlayerPrefs.SetFloat(Consts.playerPrefSoundVolume, sound);
 		}
 
 		public bool HasSkill(BaseSkill skill)

@@ -14,8 +14,8 @@ namespace Assets.Scripts.Managers
 		{
 			this._signalBus = signalBus;
 			this._audioSource = base.GetComponent<AudioSource>();
-			this._musicVolume = PlayerPrefs.GetFloat("musicVolume");
-			this._soundVolume = PlayerPrefs.GetFloat("soundVolume");
+			this._musicVolume = PlayerPrefs.GetFloat(Consts.playerPrefMusicVolume);
+			this._soundVolume = PlayerPrefs.GetFloat(Consts.playerPrefSoundVolume);
 			this.MainMusicTrack.volume = this._musicVolume;
 			this.SlaveMusicTrack.volume = this._musicVolume;
 			this._signalBus.Subscribe<SettingsChangedSignal>(delegate(SettingsChangedSignal signal)
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Managers
 		{
 			this._audioSource.clip = this.StoreClose;
 			this._audioSource.Play();
-			this.SlaveVolume(PlayerPrefs.GetFloat("musicVolume"));
+			this.SlaveVolume(PlayerPrefs.GetFloat(Consts.playerPrefMusicVolume));
 		}
 
 		public void PlayTurnSound()
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Managers
 
 		private void UpdateHurricaneWindSound()
 		{
-			float zoom = this._camera.orthographicSize / 15f;
+			float zoom = this._camera.orthographicSize / Consts.maxZoom;
 			float windVolume = 1f - zoom;
 			windVolume = Mathf.Clamp(windVolume, 0f, 1f);
 			this.HurricaneWind.volume = windVolume * this._soundVolume;

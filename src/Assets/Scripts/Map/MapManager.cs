@@ -235,7 +235,7 @@ namespace Assets.Scripts.Map
                     }
 
                     var area = areas.Single(x => x.Name == mapAreaKey);
-                    var maxPerCapita = 75000f;
+                    var maxPerCapita = Consts.maxGDP;
                     var pGdp = maxPerCapita - area.PerCapitaGDP;
                     var perCapitaPercent = area.PerCapitaGDP / maxPerCapita;
                     perCapitaPercent = Mathf.Clamp(perCapitaPercent, .35f, 1);

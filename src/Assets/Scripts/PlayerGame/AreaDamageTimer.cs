@@ -40,7 +40,7 @@ namespace Assets.Scripts.PlayerGame
             _despawnedCallback = despawnedCallback;
             this.Id = ad.Id;
 
-            _timer = new ThreadIntervalTimer(OnTimer, 3f);
+            _timer = new ThreadIntervalTimer(OnTimer, Consts.cityScoreDamageInterval);
 
             Debug.Log("Area Damage Timer Created for " + _areaDamageReference.Name);
         }

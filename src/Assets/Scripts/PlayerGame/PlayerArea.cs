@@ -48,11 +48,11 @@ namespace Assets.Scripts.PlayerGame
             this.AreaType = areaData.AreaType;
             this.AreaRect = new Rect(areaData.AreaRect.Position.X, areaData.AreaRect.Position.Y, areaData.AreaRect.Size.X, areaData.AreaRect.Size.Y);
 
-            var proxy = 75000f - this.PerCapitaGdp;
-            this.GdpMagnitudeMax = this.PerCapitaGdp / 75000f;
+            var proxy = Consts.maxGDP - this.PerCapitaGdp;
+            this.GdpMagnitudeMax = this.PerCapitaGdp / Consts.maxGDP;
             this.GdpMagnitudeMax = Mathf.Clamp(this.GdpMagnitudeMax, 0.35f, 1f);
 
-            this.GdpMagnitude = proxy > 0 ? proxy / 75000f : 0f;
+            this.GdpMagnitude = proxy > 0 ? proxy / Consts.maxGDP : 0f;
             this.GdpDamageMagnitude = 1f - this.GdpMagnitude;
 
             this.AreaDamage = new AreaDamage()

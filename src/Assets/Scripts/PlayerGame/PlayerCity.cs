@@ -92,7 +92,7 @@ namespace Assets.Scripts.PlayerGame
             this.StartingStructuralHealth = cityData.TotalStructureHealth;
             this.StartingFloodHealth = cityData.TotalFloodHealth;
             this.Supplies = 200f * this.GdpMagnitudeMax;
-            this.InFloodZone = this.Height <= 5f;
+            this.InFloodZone = this.Height <= Consts.minFloodHeight;
 
             this.FloodIntensityMax = this.Height > 0 ? 5f - (this.Height / 5f) : 0;
             this.FloodIntensity = this.Height > 0 ? this.Height / 5f : 0;
@@ -203,10 +203,10 @@ namespace Assets.Scripts.PlayerGame
 
             // strength increases by percentage of damage done
             var strengthGrowth = calcStructDamage;
-            var strengthGrowthKill = structKills * 10;
-            var strengthIncrease = (strengthGrowth + strengthGrowthKill) * 0.00001f * _playerSkills.DamageGrowth;
+            var strengthGrowthKill = structKills * Consts.strengthGainedForKill;
+            var strengthIncrease = (strengthGrowth + strengthGrowthKill) * Consts.strengthGainedScale * _playerSkills.DamageGrowth;
             strengthIncrease *= _hurricaneManager.strengthScale;
-            _hurricaneManager.strength += strengthIncrease * 0.032f;
+            _hurricaneManager.strength += strengthIncrease * Consts.timeStep;
         }
 
         private void DoHurricaneStrengthFlood(float calcFloodDamage, float floodKills)
@@ -216,10 +216,10 @@ namespace Assets.Scripts.PlayerGame
 
             // strength increases by percentage of damage done
             var strengthGrowth = calcFloodDamage;
-            var strengthGrowthKill = floodKills * 10;
-            var strengthIncrease = (strengthGrowth + strengthGrowthKill) * 0.00001f * _playerSkills.DamageGrowth;
+            var strengthGrowthKill = floodKills * Consts.strengthGainedForKill;
+            var strengthIncrease = (strengthGrowth + strengthGrowthKill) * Consts.strengthGainedScale * _playerSkills.DamageGrowth;
             strengthIncrease *= _hurricaneManager.strengthScale;
-            _hurricaneManager.strength += strengthIncrease * 0.032f;
+            _hurricaneManager.strength += strengthIncrease * Consts.timeStep;
         }
 
         private float DoFloodKills()
@@ -230,9 +230,9 @@ namespace Assets.Scripts.PlayerGame
             var startingPopulationKilled = this.PopulationKilled;
             var numberPopulation = 1 - (this.PopulationKilled / (float)Population);
             var calcStructureDmg = this.FloodDamage / this.StartingFloodHealth * this.GdpDamageMagnitude;
-            var floodKilled = ExposedFloodPopulation * calcStructureDmg * 1f * numberPopulation;
+            var floodKilled = ExposedFloodPopulation * calcStructureDmg * Consts.floodKillRate * numberPopulation;
             floodKilled *= _hurricaneManager.deathRate;
-            floodKilled *= 0.032f;
+            floodKilled *= Consts.timeStep;
             if (floodKilled > this.ExposedFloodPopulation)
                 floodKilled = this.ExposedFloodPopulation;
             if (floodKilled > this.RemainingPopulation)
@@ -253,9 +253,9 @@ namespace Assets.Scripts.PlayerGame
             var startingPopulationKilled = this.PopulationKilled;
             var numberPopulation = 1 - (this.PopulationKilled / (float)Population);
             var calcSd = calcStructDmg * GdpDamageMagnitude;
-            var killed = ExposedStructurePopulation * calcSd * 0.3f * numberPopulation;
+            var killed = ExposedStructurePopulation * calcSd * Consts.structKillRate * numberPopulation;
             killed *= _hurricaneManager.deathRate;
-            killed *= 0.032f;
+            killed *= Consts.timeStep;
             if (killed > ExposedStructurePopulation)
                 killed = ExposedStructurePopulation;
             if (killed > RemainingPopulation)
@@ -291,7 +291,7 @@ namespace Assets.Scripts.PlayerGame
                 category = _hurricaneManager.tropicalStormCategory;
 
             // hurricane level is named differently on tropical storm
-            if (_hurricaneManager.category >= 1 || 
+            if (_hurricaneManager.category >= Consts.prepareHurricaneStrength || 
                 _hurricaneManager.tropicalStormCategory >= 2)
             {
                 var ratio = RemainingSupplies / Supplies;
@@ -300,12 +300,12 @@ namespace Assets.Scripts.PlayerGame
                 // this is the amount of supplies being used up
                 var remainingSuppliesDamage = RemainingSupplies * GdpMagnitudeMax * ratio * category;
 
-                var supplyDamage = remainingSuppliesDamage * 7f;
+                var supplyDamage = remainingSuppliesDamage * Consts.supplyRate;
                 var supplyRate = 1 + _playerSkills.supplyRateAbility;
                 var calcSupplyDamage = supplyDamage * supplyRate;
 
-                var supplyDamageMitigation = remainingSuppliesDamage * 7f * 0.032f;
-                var supplyMitigationAmount = calcSupplyDamage * 0.032f;
+                var supplyDamageMitigation = remainingSuppliesDamage * Consts.supplyRate * Consts.timeStep;
+                var supplyMitigationAmount = calcSupplyDamage * Consts.timeStep;
 
                 if (_playerSkills.supplyRateAbility > 0)
                 {
@@ -320,10 +320,10 @@ namespace Assets.Scripts.PlayerGame
                 UsedSupplies += supplyMitigationAmount;
 
                 var usedRatio = UsedSupplies / Supplies;
-                var preparedSupplyPopulation = UsedSupplies * GdpMagnitudeMax * usedRatio * category * 3f;
+                var preparedSupplyPopulation = UsedSupplies * GdpMagnitudeMax * usedRatio * category * Consts.prepareRate;
 
                 var rate = 1 + _playerSkills.prepareRateAbility;
-                var preparedChange = preparedSupplyPopulation * rate * _prepareConfusionRate * 0.032f;
+                var preparedChange = preparedSupplyPopulation * rate * _prepareConfusionRate * Consts.timeStep;
 
                 PreparedPopulation += preparedChange;
                 if (PreparedPopulation > Population)
@@ -337,12 +337,12 @@ namespace Assets.Scripts.PlayerGame
 
         private float DoEvacuation()
         {
-            if (_hurricaneManager.category >= 2)
+            if (_hurricaneManager.category >= Consts.evacHurricaneStrength)
             {
                 var category = _hurricaneManager.category;
-                var calcEvacuation = PreparedPopulation * PreparedLevel * GdpMagnitudeMax * category * 0.1f;
+                var calcEvacuation = PreparedPopulation * PreparedLevel * GdpMagnitudeMax * category * Consts.evacRate;
                 var evacuationRate = 1 + _playerSkills.evacuationRateAbility;
-                var evacuated = calcEvacuation * evacuationRate * _evacConfusionRate * 0.032f;
+                var evacuated = calcEvacuation * evacuationRate * _evacConfusionRate * Consts.timeStep;
                 if (evacuated > RemainingPopulation)
                     evacuated = RemainingPopulation;
                 PopulationEvacuated += evacuated;
@@ -358,8 +358,8 @@ namespace Assets.Scripts.PlayerGame
 
             var damage = this.StructuralDamage;
             var number = 1 - (this.StructuralDamage / (float)this.StartingStructuralHealth);
-            var calcHurricaneStrength = hurricaneStrengthAtCity * (2f + _playerSkills.StructureDamage) * number;
-            calcHurricaneStrength *= 0.032f;
+            var calcHurricaneStrength = hurricaneStrengthAtCity * (Consts.structDamageRate + _playerSkills.StructureDamage) * number;
+            calcHurricaneStrength *= Consts.timeStep;
             this.StructuralDamage += calcHurricaneStrength;
             this.StructuralDamage = Mathf.Clamp(this.StructuralDamage, 0, this.StartingStructuralHealth);
             var changedDamageNormalized = (this.StructuralDamage - damage) / StartingStructuralHealth;
@@ -373,13 +373,13 @@ namespace Assets.Scripts.PlayerGame
                 return 0f;
 
             var done = 0f;
-            if (this.Height <= 5f)
+            if (this.Height <= Consts.minFloodHeight)
             {
                 var damage = this.FloodDamage;
                 var damageLeft = 1 - (this.TotalFloodDamage / (float)this.StartingFloodHealth);
-                var floodDamage = 2f + _playerSkills.FloodDamage;
+                var floodDamage = Consts.floodDamageRate + _playerSkills.FloodDamage;
                 done = hurricaneStrengthAtCity * this.FloodIntensityMax * floodDamage * damageLeft;
-                done *= 0.032f;
+                done *= Consts.timeStep;
                 this.FloodDamage += done;
                 this.TotalFloodDamage += done;
                 this.FloodDamage = Mathf.Clamp(this.FloodDamage, 0, this.StartingFloodHealth);
@@ -401,12 +401,12 @@ namespace Assets.Scripts.PlayerGame
                 return;
 
             var damage = this.FloodDamage;
-            var floodRecedeRateUpgradeLog = 1000f;
+            var floodRecedeRateUpgradeLog = Consts.floodRecedeRate;
             var rateDecreaseHeight = floodRecedeRateUpgradeLog * this.FloodIntensity;
             var floodRate = 1 + _playerSkills.floodRecedeRateAbility;
 
             rateDecreaseHeight *= floodRate;
-            this.FloodDamage -= rateDecreaseHeight * 0.032f;
+            this.FloodDamage -= rateDecreaseHeight * Consts.timeStep;
             this.FloodDamage = Mathf.Clamp(this.FloodDamage, 0, float.MaxValue);
 
             var percent = (damage - this.FloodDamage) / damage;

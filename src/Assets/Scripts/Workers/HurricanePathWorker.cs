@@ -65,7 +65,7 @@ namespace Assets.Scripts.Workers
 
         protected override void Work()
         {
-            for (var i = 0; i < 15; i++)
+            for (var i = 0; i < Consts.predictionPathLength; i++)
             {
                 for (var j = 0; j < 50; j++)
                 {
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Workers
                     _finalVel.x = _predictVel.x;
                     _finalVel.y = _predictVel.y;
 
-                    _hPos += _finalVel * 0.032f;
+                    _hPos += _finalVel * Consts.timeStep;
                 }
 
                 _lineRendererPositions.Add(_hPos);

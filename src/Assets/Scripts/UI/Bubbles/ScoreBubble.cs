@@ -51,12 +51,12 @@ namespace Assets.Scripts.UI.Bubbles
 
         public void Fade()
         {
-            _text.canvasRenderer.FadeCanvasDelay(this, 1.0f, 1.0f, c =>
+            _text.canvasRenderer.FadeCanvasDelay(this, Consts.bubbleFadeDelay, Consts.bubbleLifetimeSeconds, c =>
             {
                 gameObject.SetActive(false);
                 _scoreBubblePool.Despawn(this);
             });
-            _text.rectTransform.FadeFloatText(this, CityWorldPosition, _camera, 20.0f, 2.0f);
+            _text.rectTransform.FadeFloatText(this, CityWorldPosition, _camera, Consts.bubbleFloatDistance, 2.0f);
         }
 
         public void SetText(AreaDamage areaDamage)

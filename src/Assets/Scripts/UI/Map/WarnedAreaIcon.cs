@@ -22,7 +22,7 @@ namespace Assets.Scripts.UI.Map
 
         private void Update()
         {
-            var scale = 1 - _cam.orthographicSize / 15;
+            var scale = 1 - _cam.orthographicSize / Consts.maxZoom;
             GetComponent<RectTransform>().localScale = new Vector3(1 * scale, 1 * scale, 1 * scale);
 
             UpdatePosition();

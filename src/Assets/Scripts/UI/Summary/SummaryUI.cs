@@ -137,7 +137,7 @@ namespace Assets.Scripts.UI.Summary
             score += structKill;
 
             ScoreText.text = $"{score:n0}";
-            RatingText.text = PlayerPrefs.GetString("currentHurricaneName");
+            RatingText.text = PlayerPrefs.GetString(Consts.playerPrefHurricaneName);
             
             FreeplayReportScoreButton.onClick.RemoveAllListeners();
             FreeplayReportScoreButton.onClick.AddListener(() =>
