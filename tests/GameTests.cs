@@ -28,7 +28,7 @@ using Zenject;
 
 namespace HurricaneOutbreak.Tests
 {
-    // The game scene's jobs, each started as the menu starts a round.
+    // The game scene as a player uses it, each round started as the menu starts one.
     public class GameTests : Game
     {
         private static GameObject Find(string name) => Program.Find(name);

@@ -259,7 +259,7 @@ namespace Assets.Scripts.Map
                                 Y = pos.y
                             },
                             Height = height,
-                            TotalFloodHealth = height <= 5 ? (long)(100000 * perCapitaPercent) : 0,
+                            TotalFloodHealth = height <= Consts.minFloodHeight ? (long)(100000 * perCapitaPercent) : 0,
                             TotalStructureHealth = (long) (100000 * perCapitaPercent),
                         };
 

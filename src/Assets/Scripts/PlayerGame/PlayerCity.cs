@@ -357,7 +357,7 @@ namespace Assets.Scripts.PlayerGame
                 return 0f;
 
             var damage = this.StructuralDamage;
-            var number = 1 - (this.StructuralDamage / (float)this.StartingStructuralHealth);
+            var number = 1 - (this.StructuralDamage / this.StartingStructuralHealth);
             var calcHurricaneStrength = hurricaneStrengthAtCity * (Consts.structDamageRate + _playerSkills.StructureDamage) * number;
             calcHurricaneStrength *= Consts.timeStep;
             this.StructuralDamage += calcHurricaneStrength;
@@ -376,7 +376,7 @@ namespace Assets.Scripts.PlayerGame
             if (this.Height <= Consts.minFloodHeight)
             {
                 var damage = this.FloodDamage;
-                var damageLeft = 1 - (this.TotalFloodDamage / (float)this.StartingFloodHealth);
+                var damageLeft = 1 - (this.TotalFloodDamage / this.StartingFloodHealth);
                 var floodDamage = Consts.floodDamageRate + _playerSkills.FloodDamage;
                 done = hurricaneStrengthAtCity * this.FloodIntensityMax * floodDamage * damageLeft;
                 done *= Consts.timeStep;
